@@ -466,7 +466,8 @@ public class LevelSelector : MonoBehaviour {
     }
 
     private void StartMission(int sceneIndex) {
-
+        nearestScene = sceneIndex;
+        OnFlyClick();
     }
 
     private void OnLevelUnlockClick(int sceneIndex) {

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Aircraft prefab component; only the aircraft preview switches it off.
+/// </summary>
+public class PlayerManager : MonoBehaviour {
+}

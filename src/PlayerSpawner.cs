@@ -1,0 +1,66 @@
+using UnityEngine;
+
+/// <summary>
+/// Spawns the stored aircraft as the player at its own pose and respawns it while lives remain.
+/// </summary>
+public class PlayerSpawner : MonoBehaviour {
+
+	public GameObject[] AircraftPrefabs;
+	public int Lives = 3;
+
+	bool respawnPending;
+
+	void Start () {
+		Spawn (false);
+	}
+
+	public void AddExtraLives (int lives) {
+		Lives += lives;
+	}
+
+	public void DoRespawn () {
+		Spawn (true);
+	}
+
+	/// <summary>
+	/// The new aircraft comes on the next frame, once the destroyed one is gone.
+	/// </summary>
+	public void PlayerDestroyed () {
+		Lives -= 1;
+		UiController ui = FindObjectOfType<UiController> ();
+		if (Lives > 0) {
+			if (ui != null) ui.showRespawnMessage (Lives);
+			respawnPending = true;
+		} else if (ui != null) {
+			ui.showPaidRespawns ();
+		}
+	}
+
+	void Update () {
+		if (respawnPending) {
+			respawnPending = false;
+			Spawn (true);
+		}
+	}
+
+	/// <summary>
+	/// The HUD picks the first aircraft up by itself; a respawn tells it.
+	/// </summary>
+	GameObject Spawn (bool respawn) {
+		if (AircraftPrefabs == null || AircraftPrefabs.Length == 0) return null;
+		GameObject prefab = AircraftPrefabs [0];
+		string id = EncryptedPrefs.GetString ("aircraft", prefab.GetComponent<FlightSystem> ().ID);
+		foreach (GameObject p in AircraftPrefabs) {
+			if (p.GetComponent<FlightSystem> ().ID == id) prefab = p;
+		}
+		GameObject player = (GameObject)Instantiate (prefab, transform.position, transform.rotation);
+		player.tag = "Player";
+		player.SetActive (true);
+
+		FlightView view = FindObjectOfType<FlightView> ();
+		if (view != null) view.ResetFollower ();
+		UiController ui = FindObjectOfType<UiController> ();
+		if (ui != null && respawn) ui.ResetPlayer ();
+		return player;
+	}
+}

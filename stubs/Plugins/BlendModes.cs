@@ -1,0 +1,7 @@
+// Stand-in for the BlendModes UI effect: no renderer here, a plain component.
+using UnityEngine;
+
+namespace BlendModes {
+	public class BlendModeEffect : MonoBehaviour {
+	}
+}

@@ -1,0 +1,41 @@
+// Stand-in for the Google Play in-app billing plug-in (GoogleIAB, GoogleIABManager, GooglePurchase):
+// no billing service is called. It answers unpaid (code 3, billing unavailable) unless a test sets answerPaid.
+using System;
+
+public class GooglePurchase {
+	public string productId, developerPayload;
+}
+
+public static class GoogleIAB {
+	/// <summary>Set by a test only: purchases and consumes succeed.</summary>
+	public static bool answerPaid;
+	public static string lastPurchase;
+
+	public static void init(string publicKey) { }
+	public static void queryInventory(string[] skus) { }
+	public static void purchaseProduct(string sku, string developerPayload = "") {
+		lastPurchase = sku;
+		GoogleIABManager.Answer(sku, developerPayload, false);
+	}
+	public static void consumeProduct(string sku) { GoogleIABManager.Answer(sku, "", true); }
+	internal static void Reset() { answerPaid = false; lastPurchase = null; }
+}
+
+public static class GoogleIABManager {
+	public static event Action<GooglePurchase> purchaseSucceededEvent, consumePurchaseSucceededEvent;
+	public static event Action<string, int> purchaseFailedEvent;
+	public static event Action<string> consumePurchaseFailedEvent;
+
+	internal static void Answer(string sku, string payload, bool consume) {
+		const string error = "Billing unavailable";
+		if (GoogleIAB.answerPaid)
+			(consume ? consumePurchaseSucceededEvent : purchaseSucceededEvent)?.Invoke(new GooglePurchase { productId = sku, developerPayload = payload });
+		else if (consume) consumePurchaseFailedEvent?.Invoke(error);
+		else purchaseFailedEvent?.Invoke(error, 3);
+	}
+	internal static void Reset() {
+		purchaseSucceededEvent = consumePurchaseSucceededEvent = null;
+		purchaseFailedEvent = null;
+		consumePurchaseFailedEvent = null;
+	}
+}

@@ -1,0 +1,57 @@
+// Stand-in of the Unity engine API: UnityEngine.Events (UnityEvent, UnityAction) and UnityEngine.UI widgets.
+using System.Collections.Generic;
+using UnityEngine.EventSystems;
+namespace UnityEngine.Events {
+public delegate void UnityAction();
+public class UnityEvent {
+	List<UnityAction> calls = new List<UnityAction>();
+	public void AddListener(UnityAction call) => calls.Add(call);
+	public void RemoveListener(UnityAction call) => calls.Remove(call);
+	public void RemoveAllListeners() => calls.Clear();
+	public void Invoke() { foreach (var c in calls.ToArray()) c(); }
+}
+}
+namespace UnityEngine.UI {
+using UnityEngine.Events;
+[RequireComponent(typeof(RectTransform))]
+public class Graphic : MonoBehaviour {
+	public Color color = Color.white;
+	public RectTransform rectTransform => transform as RectTransform;
+}
+public class Text : Graphic {
+	public string text = "";
+	public int fontSize = 14;
+}
+public class Image : Graphic {
+	public Sprite sprite;
+	public float fillAmount = 1;
+}
+public class Outline : MonoBehaviour {
+	public Color effectColor = new Color(0, 0, 0, 0.5f);
+}
+public struct Navigation {
+	public enum Mode { None, Horizontal, Vertical, Automatic, Explicit }
+	public Mode mode;
+	public Selectable selectOnUp, selectOnDown, selectOnLeft, selectOnRight;
+	public static Navigation defaultNavigation => new Navigation { mode = Mode.Automatic };
+}
+public class Selectable : MonoBehaviour {
+	public enum Transition { None, ColorTint, SpriteSwap, Animation }
+	public Navigation navigation = Navigation.defaultNavigation;
+	public Transition transition = Transition.ColorTint;
+	public bool interactable = true;
+	public void Select() => EventSystem.current.SetSelectedGameObject(gameObject);
+}
+public class Button : Selectable {
+	public class ButtonClickedEvent : UnityEvent { }
+	public ButtonClickedEvent onClick = new ButtonClickedEvent();
+}
+public class Slider : Selectable {
+	float v;
+	public float minValue, maxValue = 1;
+	public float value { get => v; set => v = Mathf.Clamp(value, minValue, maxValue); }
+}
+public class Toggle : Selectable {
+	public bool isOn = true;
+}
+}
