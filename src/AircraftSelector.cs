@@ -765,9 +765,10 @@ public class AircraftSelector : MonoBehaviour
 				// After a successful purchase, the preview is rebuilt so the silhouette and lock
 				// are removed.
 				Economy.unlockAircraft(currentAircraftSystem.ID);
+				// The start button is shown first: its label is only found while it is active.
+				StartButton.SetActive(true);
 				refreshAircraft();
 				MyCredits.text = Economy.getCredits().ToString();
-				StartButton.SetActive(true);
 				uiActive = true;
 			}, delegate
 			{

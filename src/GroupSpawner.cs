@@ -84,8 +84,8 @@ public class GroupSpawner : MonoBehaviour {
 
 		}
 
-		// Display the message
-		if (enabled && (messageTitle != string.Empty))
+		// Display the message once the group spawns
+		if (dependenciesFinished && enabled && (messageTitle != string.Empty))
 			UI.AddMessage(messageTeam, messageTitle, messageSubtitle, 3f);
 	}
 

@@ -104,6 +104,8 @@ public class Intrusion : MonoBehaviour
 
 		firstFighter = GameObject.Find ("FirstFighter");
 		firstFlight = firstFighter.GetComponent<FlightSystem> ();
+		secondFighter = GameObject.Find ("SecondFighter");
+		secondFlight = secondFighter.GetComponent<FlightSystem> ();
 		firstFlight.disableControls ();
 		firstFlight.stagnantize ();
 		// Matching the player's speed keeps the first enemy in step while both ride their scripted

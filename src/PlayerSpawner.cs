@@ -23,7 +23,7 @@ public class PlayerSpawner : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The new aircraft comes on the next frame, once the destroyed one is gone.
+	/// The new aircraft comes on a later frame, once the destroyed one is gone.
 	/// </summary>
 	public void PlayerDestroyed () {
 		Lives -= 1;
@@ -37,7 +37,7 @@ public class PlayerSpawner : MonoBehaviour {
 	}
 
 	void Update () {
-		if (respawnPending) {
+		if (respawnPending && GameObject.FindGameObjectWithTag ("Player") == null) {
 			respawnPending = false;
 			Spawn (true);
 		}
