@@ -25,7 +25,5 @@ public class AudioSource : Behaviour {
 	public void PlayDelayed(float delay) { Play(); start += delay; }
 	public void PlayOneShot(AudioClip c, float volumeScale = 1) { if (c != null && c.length > 0) shotEnd = Mathf.Max(shotEnd, Now + Len(c)); }
 	public void Stop() { playing = false; shotEnd = -1; }
-	public void Pause() => playing = false;
-	public void UnPause() => playing = clip != null;
 }
 }

@@ -1,17 +1,9 @@
 // Stand-in of the Unity engine API: Rigidbody, Collider, BoxCollider, Light, ParticleSystem, renderers, Material, Sprite, Canvas.
 namespace UnityEngine {
-public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
 public class Rigidbody : Component {
 	public Vector3 velocity, angularVelocity;
-	public float mass = 1, drag, angularDrag = 0.05f;
 	public bool isKinematic, useGravity = true;
 	public Vector3 position { get => transform.position; set => transform.position = value; }
-	public void MovePosition(Vector3 p) => transform.position = p;
-	public void AddForce(Vector3 f, ForceMode mode = ForceMode.Force) {
-		if (isKinematic) return;
-		velocity += mode == ForceMode.VelocityChange ? f : mode == ForceMode.Impulse ? f / mass
-			: mode == ForceMode.Acceleration ? f * Time.fixedDeltaTime : f * Time.fixedDeltaTime / mass;
-	}
 	internal static void StepAll(float dt) {
 		foreach (var rb in FindObjectsOfType<Rigidbody>())
 			if (!rb.isKinematic) rb.transform.position += rb.velocity * dt;
@@ -19,7 +11,6 @@ public class Rigidbody : Component {
 }
 public class Collider : Component {
 	public bool enabled { get; set; } = true;
-	public bool isTrigger;
 }
 public class BoxCollider : Collider {
 	public Vector3 center, size = Vector3.one;
@@ -52,11 +43,7 @@ public class Renderer : Component {
 	public Material sharedMaterial { get => material; set => material = value; }
 }
 public class MeshRenderer : Renderer { }
-public class TrailRenderer : Renderer {
-	public float time = 5;
-	public bool emitting = true;
-	public void Clear() { }
-}
+public class TrailRenderer : Renderer { }
 public class Sprite : Object { }
 public class Canvas : Behaviour { }
 }

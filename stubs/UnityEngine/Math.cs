@@ -46,11 +46,6 @@ public struct Vector3 {
 	public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
 	public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
 	public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
-	public static Vector3 MoveTowards(Vector3 a, Vector3 b, float d) { var v = b - a; float m = v.magnitude; return m <= d || m == 0 ? b : a + v / m * d; }
-	public static float Angle(Vector3 a, Vector3 b) {
-		float d = (float)Math.Sqrt(a.sqrMagnitude * b.sqrMagnitude);
-		return d < 1e-15f ? 0 : (float)Math.Acos(Mathf.Clamp(Dot(a, b) / d, -1, 1)) * Mathf.Rad2Deg;
-	}
 	public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
 	public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
 	public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
@@ -122,8 +117,6 @@ public struct Quaternion {
 		if (m11 > m22) { s = (float)Math.Sqrt(1 + m11 - m00 - m22) * 2; return new Quaternion((u.x + r.y) / s, 0.25f * s, (f.y + u.z) / s, (f.x - r.z) / s); }
 		s = (float)Math.Sqrt(1 + m22 - m00 - m11) * 2; return new Quaternion((f.x + r.z) / s, (f.y + u.z) / s, 0.25f * s, (r.y - u.x) / s);
 	}
-	public static float Angle(Quaternion a, Quaternion b) { float d = Math.Min(Math.Abs(Dot(a.Norm(), b.Norm())), 1f); return d > 0.999999f ? 0 : (float)Math.Acos(d) * 2 * Mathf.Rad2Deg; }
-	public static Quaternion RotateTowards(Quaternion a, Quaternion b, float maxDeg) { float ang = Angle(a, b); return ang == 0 ? b : Slerp(a, b, Math.Min(1f, maxDeg / ang)); }
 	public static Quaternion Lerp(Quaternion a, Quaternion b, float t) {
 		t = Mathf.Clamp01(t); if (Dot(a, b) < 0) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
 		return new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t).Norm();
@@ -148,11 +141,7 @@ public static class Mathf {
 	public static float Sin(float v) => (float)Math.Sin(v);
 	public static float Cos(float v) => (float)Math.Cos(v);
 	public static float Tan(float v) => (float)Math.Tan(v);
-	public static float Asin(float v) => (float)Math.Asin(v);
-	public static float Acos(float v) => (float)Math.Acos(v);
 	public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
-	public static float InverseLerp(float a, float b, float v) => a != b ? Clamp01((v - a) / (b - a)) : 0;
-	public static float MoveTowards(float a, float b, float d) => Math.Abs(b - a) <= d ? b : a + Sign(b - a) * d;
 	public static float Sqrt(float v) => (float)Math.Sqrt(v);
 	public static float Pow(float v, float p) => (float)Math.Pow(v, p);
 	public static float Min(float a, float b) => a < b ? a : b;
@@ -162,7 +151,6 @@ public static class Mathf {
 	public static float Round(float v) => (float)Math.Round(v);
 	public static int RoundToInt(float v) => (int)Math.Round(v);
 	public static float Sign(float v) => v >= 0 ? 1 : -1;
-	public static bool Approximately(float a, float b) => Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), 1.1754944E-38f * 8);
 	public static float Repeat(float t, float len) => Clamp(t - (float)Math.Floor(t / len) * len, 0, len);
 	public static float DeltaAngle(float a, float b) { float d = Repeat(b - a, 360); return d > 180 ? d - 360 : d; }
 	static readonly int[] perm = MakePerm();
@@ -226,6 +214,5 @@ public static class Random {
 			return new Vector3(r * (float)Math.Cos(t), r * (float)Math.Sin(t), z);
 		}
 	}
-	public static Vector3 insideUnitSphere => onUnitSphere * (float)Math.Cbrt(value);
 }
 }

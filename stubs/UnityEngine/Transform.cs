@@ -63,7 +63,6 @@ public class Transform : Component, IEnumerable {
 		var v = Quaternion.Inverse(lr) * (p - lp);
 		return new Vector3(Div(v.x, ls.x), Div(v.y, ls.y), Div(v.z, ls.z));
 	}
-	public Vector3 TransformDirection(Vector3 d) => rotation * d;
 	public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
 	public void LookAt(Transform target, Vector3 worldUp) => LookAt(target.position, worldUp);
 	public void LookAt(Vector3 p) => LookAt(p, Vector3.up);

@@ -20,11 +20,9 @@ public class Graphic : MonoBehaviour {
 }
 public class Text : Graphic {
 	public string text = "";
-	public int fontSize = 14;
 }
 public class Image : Graphic {
 	public Sprite sprite;
-	public float fillAmount = 1;
 }
 public class Outline : MonoBehaviour {
 	public Color effectColor = new Color(0, 0, 0, 0.5f);
@@ -40,7 +38,6 @@ public class Selectable : MonoBehaviour {
 	public Navigation navigation = Navigation.defaultNavigation;
 	public Transition transition = Transition.ColorTint;
 	public bool interactable = true;
-	public void Select() => EventSystem.current.SetSelectedGameObject(gameObject);
 }
 public class Button : Selectable {
 	public class ButtonClickedEvent : UnityEvent { }
