@@ -495,7 +495,7 @@ public class AircraftSelector : MonoBehaviour
 		// The gameplay components, colliders, effects and sounds are switched off so the preview
 		// does not fly, fight or make noise in the menu.
 		currentAircraft.layer = 1;
-		system.enabled = false;
+		currentAircraft.GetComponent<FlightSystem>().enabled = false;
 		currentAircraft.GetComponent<WeaponController>().enabled = false;
 		currentAircraft.GetComponent<PlayerController>().enabled = false;
 		currentAircraft.GetComponent<DamageManager>().enabled = false;

@@ -376,9 +376,13 @@ public class FrontEndTests
 		Press("Switch");
 		Assert.Equal("F16", Txt("AircraftName"));
 		Assert.False(Lay.Active("ClassUnavailablePanel"));
+		var prefabs = Object.FindObjectOfType<AircraftSelector>().playerSpawner.GetComponent<PlayerSpawner>().AircraftPrefabs;
 		Press("Submit");
 		Assert.Equal("f16", EncryptedPrefs.GetString("aircraft", ""));
 		Assert.Equal("DogFights", Scene());
+		Lay.Mission(prefabs);
+		Host.Run(1);
+		Assert.True(GameObject.FindGameObjectWithTag("Player").transform.position.z > 50);
 		Assert.Empty(Host.Errors);
 	}
 
