@@ -13,7 +13,6 @@ public class DamageManager : MonoBehaviour {
 	public float HPmax;
 	public int Score = 10;
 	public float lastHitAt = -1000;
-	public GameObject Effect;
 	public Action OnHit;
 	public Action OnDestroy;
 
@@ -43,8 +42,6 @@ public class DamageManager : MonoBehaviour {
 			game.AddKill (Score);
 		if (OnDestroy != null)
 			OnDestroy ();
-		if (Effect)
-			Instantiate (Effect, transform.position, transform.rotation);
 		PlayerSpawner spawner = FindObjectOfType<PlayerSpawner> ();
 		if (player && spawner)
 			spawner.PlayerDestroyed ();

@@ -27,14 +27,7 @@ public class PlayerController : MonoBehaviour {
 
 	void Awake () {
 		invertY = EncryptedPrefs.GetInt ("invertY", 0) != 0;
-		findBody ();
-	}
-
-	void Start () {
-		findBody ();
-	}
-
-	void findBody () {
+		// The model is the first child.
 		if (FighterBody != null) return;
 		FighterBody = gameObject;
 		foreach (Transform child in transform) {

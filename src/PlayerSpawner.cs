@@ -46,8 +46,8 @@ public class PlayerSpawner : MonoBehaviour {
 	/// <summary>
 	/// The HUD picks the first aircraft up by itself; a respawn tells it.
 	/// </summary>
-	GameObject Spawn (bool respawn) {
-		if (AircraftPrefabs == null || AircraftPrefabs.Length == 0) return null;
+	void Spawn (bool respawn) {
+		if (AircraftPrefabs == null || AircraftPrefabs.Length == 0) return;
 		GameObject prefab = AircraftPrefabs [0];
 		string id = EncryptedPrefs.GetString ("aircraft", prefab.GetComponent<FlightSystem> ().ID);
 		foreach (GameObject p in AircraftPrefabs) {
@@ -61,6 +61,5 @@ public class PlayerSpawner : MonoBehaviour {
 		if (view != null) view.ResetFollower ();
 		UiController ui = FindObjectOfType<UiController> ();
 		if (ui != null && respawn) ui.ResetPlayer ();
-		return player;
 	}
 }

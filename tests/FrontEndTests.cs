@@ -126,11 +126,11 @@ public class FrontEndTests
 	[Fact]
 	public void StartupCheckPicksNextScreen()
 	{
-		string Check(string folder, int figure)
+		string Check(string folder, int mem, int gpu = 2048, int cpu = 2000)
 		{
 			Lay.Fresh("SplitChecker");
 			GooglePlayDownloader.expansionFolder = folder;
-			SystemInfo.systemMemorySize = figure;
+			SystemInfo.systemMemorySize = mem; SystemInfo.graphicsMemorySize = gpu; SystemInfo.processorFrequency = cpu;
 			Lay.Go("SplitChecker", null, typeof(SplitChecker));
 			Host.Step(2);
 			Assert.Empty(Host.Errors);
@@ -145,6 +145,8 @@ public class FrontEndTests
 		Assert.Equal("EarphonesMessage", Check(dir, 4096));
 		Assert.False(GooglePlayDownloader.fetchRequested);
 		Assert.Equal("Disclaimer", Check(dir, 1000));
+		Assert.Equal("Disclaimer", Check(dir, 4096, 900));
+		Assert.Equal("Disclaimer", Check(dir, 4096, cpu: 1000));
 		Directory.Delete(dir, true);
 	}
 
@@ -232,6 +234,7 @@ public class FrontEndTests
 		Menu();
 		Host.Step();
 		Assert.False(AdStandIn.bannerShown);
+		Assert.Equal(1f, EncryptedPrefs.GetFloat("SFXVolume", 0));
 		Assert.Empty(Host.Errors);
 	}
 

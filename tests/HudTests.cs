@@ -69,7 +69,10 @@ public class HudTests
 		var y = p.transform.forward.y;
 		Host.Run(0.3f);
 		Assert.True(p.transform.forward.y < y - 0.2f);
-		Input.SetAxis("Vertical", 0); Host.Step();
+		Input.SetAxis("Vertical", 0); Input.SetAxis("Horizontal", -1);
+		var x = p.transform.forward.x; Host.Run(0.3f);
+		Assert.True(p.transform.forward.x < x - 0.1f);
+		Input.SetAxis("Horizontal", 0); Host.Step();
 		var rot = p.transform.rotation; axis = 0;
 		Input.SetTouches(new Touch(new Vector2(1000, 100)));
 		Host.Run(0.3f);
@@ -77,7 +80,7 @@ public class HudTests
 		Host.Run(0.3f);
 		Assert.Equal(rot, p.transform.rotation);
 		Assert.Equal(0, axis);
-		var x = p.transform.forward.x;
+		x = p.transform.forward.x;
 		Input.SetTouches(new Touch(new Vector2(100, 100)));
 		Host.Step();
 		Input.SetTouches(new Touch(new Vector2(420, 100), TouchPhase.Moved));
@@ -115,6 +118,8 @@ public class HudTests
 		Assert.True(f.throttle && On("ThrusterButtonBackdrop"));
 		z = p.transform.position.z; Host.Run(1);
 		Assert.True(p.transform.position.z - z > slow * 1.4f);
+		Input.PressButton("Throttle"); Host.Step();
+		Assert.False(f.throttle || On("ThrusterButtonBackdrop"));
 		GameObject.Find("NvgButton").SetActive(false);
 		Input.PressButton("NVG"); Host.Step();
 		Assert.Equal(Color.white, RenderSettings.ambientLight);
@@ -173,10 +178,16 @@ public class HudTests
 		shots = Missiles.Length; Host.Run(0.5f);
 		Assert.False(On("GunRangeShade"));
 		Assert.True(Missiles.Length <= shots);
+		var far = Lay.Enemy(p.transform.position + new Vector3(0, 0, 4000));
+		Host.Step(); ui.OnMissileDown(); ui.OnMissileUp(); Host.Run(4.9f);
+		Assert.True(Cam("MissileCamera").enabled);
+		Assert.InRange(Vector3.Distance(Missiles.Single(m => m.Target == far).transform.position, Cam("MissileCamera").transform.position), 1, 50);
+		Host.Run(0.3f);
+		Assert.True(Cam("MainCamera").enabled && far && Missiles.Any(m => m.Target == far));
 		Assert.Empty(Host.Errors);
 	}
 
-	/// J14: two homing missiles: flares button, alarm, first-time hint, flares decoy both; counter; dog fight by Special.
+	/// J14: two homing missiles: flares button, alarm, first-time hint, flares decoy both; counter; Special on dog fight, then flares.
 	[Fact]
 	public void Threats()
 	{
@@ -211,9 +222,14 @@ public class HudTests
 		Input.PressButton("Special"); Host.Step();
 		Assert.Equal("dogFight", f.ControlType);
 		Assert.Equal(1, Time.timeScale);
-		var x = p.transform.forward.x; Host.Run(0.5f);
-		Assert.True(p.transform.forward.x > x + 0.05f);
+		float Aim() => Vector3.Dot(p.transform.forward, (e.transform.position - p.transform.position).normalized);
+		var aim = Aim(); Host.Run(0.5f);
+		Assert.True(Aim() > aim + 0.01f);
 		Assert.True(On("DogFightRings") && !On("Rings"));
+		var m3 = Shot(p.transform.position + p.transform.forward * 2000, shooter, p, 50); Host.Step(3);
+		Assert.True(On("FlaresButton"));
+		Input.PressButton("Special"); Host.Step();
+		Assert.True(m3.GetComponent<MoverMissile>().missed);
 		Assert.Empty(Host.Errors);
 	}
 
@@ -223,6 +239,7 @@ public class HudTests
 	{
 		var ui = M();
 		EncryptedPrefs.SetFloat("MusicVolume", 0.3f);
+		BgmManager.Play("DogFights");
 		Input.PressButton("Pause"); Host.Step();
 		Assert.True(On("PauseMenu"));
 		Assert.Equal(0, Time.timeScale);
@@ -234,11 +251,13 @@ public class HudTests
 		Assert.Equal(1f, GameObject.Find("SFXSlider").GetComponent<Slider>().value);
 		Assert.False(GameObject.Find("InvertYToggle").GetComponent<Toggle>().isOn);
 		GameObject.Find("SFXSlider").GetComponent<Slider>().value = 0.4f;
+		GameObject.Find("MusicSlider").GetComponent<Slider>().value = 0.6f;
 		GameObject.Find("InvertYToggle").GetComponent<Toggle>().isOn = true;
 		ui.OnSettingsSave();
 		Assert.False(On("SettingsPanel"));
 		Assert.Equal(0.4f, PlayerPrefs.GetFloat("SFXVolume"));
 		Assert.Equal(0.4f, AudioListener.volume);
+		Assert.Equal(0.6f, GameObject.Find("BgmManager").GetComponent<AudioSource>().volume);
 		Assert.Equal(1, PlayerPrefs.GetInt("invertY"));
 		Assert.True(P.GetComponent<PlayerController>().invertY);
 		ui.OnResumeClick(); Host.Step(5);
@@ -304,17 +323,19 @@ public class HudTests
 	public void Lives()
 	{
 		var ui = M();
-		Object.FindObjectOfType<PlayerSpawner>().Lives = 2;
+		Object.FindObjectOfType<PlayerSpawner>().Lives = 3;
 		var first = P;
 		first.GetComponent<DamageManager>().ApplyDamage(500, null); Host.Step(2);
 		Assert.True(On("RespawnPanel") && !On("PaidRespawnsPanel"));
-		Assert.Equal("1 LIFE REMAINING", T("RespawnSubtitle").text);
+		Assert.Equal("2 LIVES REMAINING", T("RespawnSubtitle").text);
 		Assert.NotNull(P);
 		Assert.NotEqual(first, P);
 		Host.Run(2.5f);
 		Assert.True(On("RespawnPanel"));
 		Host.Run(1);
 		Assert.False(On("RespawnPanel"));
+		P.GetComponent<DamageManager>().ApplyDamage(500, null); Host.Step(2);
+		Assert.Equal("1 LIFE REMAINING", T("RespawnSubtitle").text);
 		P.GetComponent<DamageManager>().ApplyDamage(500, null); Host.Step(2);
 		Assert.Equal("ALL LIVES EXHAUSTED", T("RespawnSubtitle").text);
 		Assert.True(On("PaidRespawnsPanel"));
@@ -373,6 +394,7 @@ public class HudTests
 		ui.showInvertYAxisPanel(); Host.Step();
 		ui.OnInvertYAxisNo();
 		Assert.False(pc.invertY || On("InvertYAxisPanel"));
+		Assert.Equal(1, Time.timeScale);
 		Assert.Equal(0, PlayerPrefs.GetInt("invertY", 5));
 		ui.activateLeftThumb("X"); Host.Step();
 		var thumb = GameObject.Find("LeftThumbImage").transform;

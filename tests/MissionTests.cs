@@ -102,6 +102,8 @@ public class MissionTests
 		Assert.Equal(0, Time.timeScale);
 		Lay.Call(ui, "OnInvertYAxisYes");
 		Assert.True(player.invertY && Time.timeScale == 1 && PlayerPrefs.GetInt("invertY") == 1);
+		Host.Run(12.2f);
+		Assert.Equal(new[] { "I'll be your support for this mission.", "Keep an eye on the radar and chase 'em down." }, Msgs(ui));
 		Assert.Empty(Host.Errors);
 	}
 
@@ -219,6 +221,8 @@ public class MissionTests
 		var blasts = Object.FindObjectsOfType<Light>();
 		Assert.True(blasts.Length > 3);
 		Assert.All(blasts, b => { Assert.InRange(b.transform.position.y, -3, 0); Assert.InRange(b.transform.position.x, 4899, 6001); });
+		Assert.InRange(Assert.Single(blasts, b => b.transform.position.z > 5101.5f).transform.position.x, 5000, 5050);
+		Assert.Contains(blasts, b => b.transform.position.x > 5200);
 		Assert.InRange(1e5f - city.HP, 1001, 1999);
 		Assert.Equal(1, PlayerPrefs.GetInt("checkpoint:BaseDefense"));
 		Assert.Equal(1, AdStandIn.interstitialsShown);
@@ -229,10 +233,11 @@ public class MissionTests
 		Assert.Equal(1, PlayerPrefs.GetInt("checkpoint:BaseDefense"));
 		Host.Run(2.2f); // the other one at its path's end
 		Assert.Equal(2, PlayerPrefs.GetInt("checkpoint:BaseDefense"));
-		foreach (var n in new[] { 1, 2, 1 })
+		foreach (var (n, z) in new[] { (1, 5004f), (2, 10011f), (1, 5005f) })
 		{
 			bombers = Object.FindObjectsOfType<Waypoint101Follower>();
 			Assert.Equal(n, bombers.Length);
+			Assert.Equal(z, bombers.Sum(b => Mathf.Round(b.transform.position.z)));
 			foreach (var b in bombers) Kill(b);
 			Host.Step(1);
 		}
@@ -271,6 +276,7 @@ public class MissionTests
 		Assert.Equal(2, fighters.Length); // the cap
 		var f = fighters.OrderBy(g => g.transform.position.z).Last();
 		Assert.InRange(f.transform.position.z, 3350, 3450);
+		Assert.InRange(f.transform.position.z - fighters.Min(g => g.transform.position.z), 100, 150);
 		Assert.False(f.GetComponent<AIController>().enabled || f.GetComponent<FlightSystem>().enabled);
 		Host.Run(1.2f);
 		Assert.True(f.GetComponent<AIController>().enabled && f.GetComponent<FlightSystem>().enabled && !f.GetComponent<Waypoint101Follower>().enabled);

@@ -176,7 +176,7 @@ public class WorldTests
 		Assert.Same(l.grudge, grudge.clip);
 		Assert.True(grudge.isPlaying && grudge.volume > 0 && grudge.volume <= 1);
 		float last = 0;
-		for (int bolt = 0; bolt < 2; bolt++)
+		for (int bolt = 0; bolt < 6; bolt++)
 		{
 			while (!canvas.activeSelf) Step();
 			float at = Time.time;
@@ -190,8 +190,8 @@ public class WorldTests
 			Assert.True(overlay.color.a < 0.9f && overlay.color.a > 0);
 			Assert.Equal(overlay.color.a * 2, light.intensity, 0.001);
 			while (canvas.activeSelf) Step();
-			float scale = Mathf.Pow((Time.time - at - 0.5f) / 0.5f, 1.5f);
-			Assert.Equal(Mathf.Min(distance / 30000, 1) * scale, volume, 0.06);
+			float scale = Mathf.Pow(((float)Lay.Field(l, "thisDuration") - 0.5f) / 0.5f, 1.5f);
+			Assert.Equal(Mathf.Min(distance / 30000, 1) * scale, volume, 0.001);
 			Assert.False(light.gameObject.activeSelf);
 			last = at;
 		}

@@ -3,7 +3,7 @@
 using System;
 
 public class GooglePurchase {
-	public string productId, developerPayload;
+	public string productId;
 }
 
 public static class GoogleIAB {
@@ -15,9 +15,9 @@ public static class GoogleIAB {
 	public static void queryInventory(string[] skus) { }
 	public static void purchaseProduct(string sku, string developerPayload = "") {
 		lastPurchase = sku;
-		GoogleIABManager.Answer(sku, developerPayload, false);
+		GoogleIABManager.Answer(sku, false);
 	}
-	public static void consumeProduct(string sku) { GoogleIABManager.Answer(sku, "", true); }
+	public static void consumeProduct(string sku) { GoogleIABManager.Answer(sku, true); }
 	internal static void Reset() { answerPaid = false; lastPurchase = null; }
 }
 
@@ -26,10 +26,10 @@ public static class GoogleIABManager {
 	public static event Action<string, int> purchaseFailedEvent;
 	public static event Action<string> consumePurchaseFailedEvent;
 
-	internal static void Answer(string sku, string payload, bool consume) {
+	internal static void Answer(string sku, bool consume) {
 		const string error = "Billing unavailable";
 		if (GoogleIAB.answerPaid)
-			(consume ? consumePurchaseSucceededEvent : purchaseSucceededEvent)?.Invoke(new GooglePurchase { productId = sku, developerPayload = payload });
+			(consume ? consumePurchaseSucceededEvent : purchaseSucceededEvent)?.Invoke(new GooglePurchase { productId = sku });
 		else if (consume) consumePurchaseFailedEvent?.Invoke(error);
 		else purchaseFailedEvent?.Invoke(error, 3);
 	}

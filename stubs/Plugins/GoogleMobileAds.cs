@@ -4,7 +4,7 @@ namespace GoogleMobileAds.Api {
 	public enum AdPosition { Top, Bottom, TopLeft, TopRight, BottomLeft, BottomRight, Center }
 
 	public class AdSize {
-		public static readonly AdSize Banner = new AdSize(), SmartBanner = new AdSize();
+		public static readonly AdSize SmartBanner = new AdSize();
 	}
 
 	public class AdRequest {
@@ -25,9 +25,7 @@ namespace GoogleMobileAds.Api {
 		AdPosition position;
 		public BannerView(string adUnitId, AdSize adSize, AdPosition position) { this.position = position; }
 		/// <summary>A loaded banner shows at once.</summary>
-		public void LoadAd(AdRequest request) { Show(); }
-		public void Show() { AdStandIn.bannerShown = true; AdStandIn.bannerPosition = position; }
-		public void Hide() { AdStandIn.bannerShown = false; }
+		public void LoadAd(AdRequest request) { AdStandIn.bannerShown = true; AdStandIn.bannerPosition = position; }
 		public void Destroy() { AdStandIn.bannerShown = false; AdStandIn.bannerPosition = null; }
 	}
 

@@ -12,7 +12,8 @@ public static class Loom {
 	internal static void RunQueued() {
 		Action[] now;
 		lock (queue) { now = queue.ToArray(); queue.Clear(); }
-		foreach (Action a in now) a();
+		foreach (Action a in now)
+			try { a(); } catch (Exception e) { UnityEngine.Host.Errors.Add(e); } // logged, as the engine does
 	}
 	internal static void Reset() { lock (queue) queue.Clear(); }
 }

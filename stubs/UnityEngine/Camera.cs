@@ -3,7 +3,7 @@ namespace UnityEngine {
 public class Camera : Behaviour {
 	static int order;
 	int enabledAt = ++order;
-	public float fieldOfView = 60, nearClipPlane = 0.3f, farClipPlane = 1000;
+	public float fieldOfView = 60;
 	void OnEnable() => enabledAt = ++order;
 	public static Camera main {
 		get { foreach (var c in FindObjectsOfType<Camera>()) if (c.enabled && c.CompareTag("MainCamera")) return c; return null; }

@@ -11,11 +11,8 @@ public class Component : Object {
 	public string tag { get => go.tag; set => go.tag = value; }
 	public bool CompareTag(string t) => go.CompareTag(t);
 	public T GetComponent<T>() => go.GetComponent<T>();
-	public Component GetComponent(Type t) => go.GetComponent(t);
-	public T[] GetComponents<T>() => go.GetComponents<T>();
 	public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
 	public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
-	public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
 }
 public class Behaviour : Component {
 	internal bool on = true;
@@ -32,7 +29,6 @@ public class Behaviour : Component {
 public class MonoBehaviour : Behaviour { }
 
 [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
-[AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
 [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public class RequireComponent : Attribute { public Type m_Type0; public RequireComponent(Type t) { m_Type0 = t; } }
-[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class HeaderAttribute : Attribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
+[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
 }

@@ -1,8 +1,6 @@
 // Stand-in of the Unity engine API: UnityEngine.EventSystems (EventSystem keeping the UI selection, BaseEventData).
 namespace UnityEngine.EventSystems {
-public class BaseEventData {
-	public BaseEventData(EventSystem eventSystem) { }
-}
+public class BaseEventData { }
 public class EventSystem : MonoBehaviour {
 	static EventSystem set;
 	GameObject selected;

@@ -10,7 +10,6 @@ public sealed class GameObject : Object {
 	internal bool self = true, keep, asset;
 	public string tag { get; set; } = "Untagged";
 	public int layer { get; set; }
-	public GameObject() : this("New Game Object") { }
 	public GameObject(string name, params Type[] components) {
 		bool rect = components != null && components.Any(t => typeof(RectTransform).IsAssignableFrom(t));
 		Init(name, rect ? typeof(RectTransform) : typeof(Transform));
@@ -64,7 +63,6 @@ public sealed class GameObject : Object {
 		Walk(this);
 		return r.ToArray();
 	}
-	public T GetComponentInParent<T>() { for (var t = transform; t != null; t = t.par) { var c = t.gameObject.GetComponent<T>(); if (c != null) return c; } return default; }
 	public static GameObject Find(string name) => all.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 	public static GameObject FindGameObjectWithTag(string tag) => all.FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
 	public static GameObject[] FindGameObjectsWithTag(string tag) => all.Where(g => g.tag == tag && g.activeInHierarchy).ToArray();

@@ -77,7 +77,7 @@ public static partial class Host {
 	public static void Reset() {
 		foreach (var g in GameObject.all) { g.destroyed = true; foreach (var c in g.comps) c.destroyed = true; }
 		GameObject.all.Clear(); destroyQueue.Clear(); Errors.Clear();
-		Time.Reset(); fixedAcc = 0; FrameTime = 1 / 60f;
+		Time.Reset(); Random.InitState(0); fixedAcc = 0; FrameTime = 1 / 60f;
 		SceneManager.Reset();
 		ResetOthers();
 	}
@@ -91,8 +91,7 @@ public static partial class Host {
 	public static void Step(int frames = 1) { for (int i = 0; i < frames; i++) Frame(); }
 	public static void Run(float seconds) { for (float t = 0; t < seconds - 1e-6f; t += FrameTime) Frame(); }
 	static void Frame() {
-		Time.frameCount++;
-		Time.unscaledDeltaTime = FrameTime; Time.realtimeSinceStartup += FrameTime;
+		Time.realtimeSinceStartup += FrameTime;
 		float dt = Time.deltaTime = FrameTime * Time.timeScale, now = Time.time += dt;
 		BeginFrameOthers();
 		RunStarts();

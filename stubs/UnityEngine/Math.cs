@@ -5,9 +5,6 @@ public struct Vector2 {
 	public float x, y;
 	public Vector2(float x, float y) { this.x = x; this.y = y; }
 	public static Vector2 zero => new Vector2(0, 0);
-	public static Vector2 one => new Vector2(1, 1);
-	public static Vector2 up => new Vector2(0, 1);
-	public static Vector2 right => new Vector2(1, 0);
 	public float sqrMagnitude => x * x + y * y;
 	public float magnitude => (float)Math.Sqrt(sqrMagnitude);
 	public Vector2 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
@@ -32,9 +29,7 @@ public struct Vector3 {
 	public static Vector3 zero => new Vector3(0, 0, 0);
 	public static Vector3 one => new Vector3(1, 1, 1);
 	public static Vector3 up => new Vector3(0, 1, 0);
-	public static Vector3 down => new Vector3(0, -1, 0);
 	public static Vector3 right => new Vector3(1, 0, 0);
-	public static Vector3 left => new Vector3(-1, 0, 0);
 	public static Vector3 forward => new Vector3(0, 0, 1);
 	public static Vector3 back => new Vector3(0, 0, -1);
 	public float this[int i] { get => i == 0 ? x : i == 1 ? y : z; set { if (i == 0) x = value; else if (i == 1) y = value; else z = value; } }
@@ -140,9 +135,7 @@ public static class Mathf {
 	public static int Abs(int v) => Math.Abs(v);
 	public static float Sin(float v) => (float)Math.Sin(v);
 	public static float Cos(float v) => (float)Math.Cos(v);
-	public static float Tan(float v) => (float)Math.Tan(v);
 	public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
-	public static float Sqrt(float v) => (float)Math.Sqrt(v);
 	public static float Pow(float v, float p) => (float)Math.Pow(v, p);
 	public static float Min(float a, float b) => a < b ? a : b;
 	public static float Max(float a, float b) => a > b ? a : b;
@@ -150,7 +143,6 @@ public static class Mathf {
 	public static int Max(int a, int b) => a > b ? a : b;
 	public static float Round(float v) => (float)Math.Round(v);
 	public static int RoundToInt(float v) => (int)Math.Round(v);
-	public static float Sign(float v) => v >= 0 ? 1 : -1;
 	public static float Repeat(float t, float len) => Clamp(t - (float)Math.Floor(t / len) * len, 0, len);
 	public static float DeltaAngle(float a, float b) { float d = Repeat(b - a, 360); return d > 180 ? d - 360 : d; }
 	static readonly int[] perm = MakePerm();
@@ -179,9 +171,6 @@ public struct Color {
 	public Color(float r, float g, float b, float a = 1) { this.r = r; this.g = g; this.b = b; this.a = a; }
 	public static Color white => new Color(1, 1, 1);
 	public static Color black => new Color(0, 0, 0);
-	public static Color red => new Color(1, 0, 0);
-	public static Color green => new Color(0, 1, 0);
-	public static Color clear => new Color(0, 0, 0, 0);
 	public static Color Lerp(Color x, Color y, float t) { t = Mathf.Clamp01(t); return new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t); }
 	public static Color operator *(Color c, float d) => new Color(c.r * d, c.g * d, c.b * d, c.a * d);
 	public static bool operator ==(Color c, Color d) => Math.Abs(c.r - d.r) + Math.Abs(c.g - d.g) + Math.Abs(c.b - d.b) + Math.Abs(c.a - d.a) < 1e-5f;

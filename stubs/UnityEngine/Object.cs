@@ -21,15 +21,13 @@ public class Object {
 	public override string ToString() => Dead(this) ? "null" : $"{name} ({GetType().Name})";
 
 	public static void Destroy(Object obj, float t = 0) { if (obj) Host.destroyQueue.Add((obj, Time.time + t)); }
-	public static void DestroyImmediate(Object obj) => Host.DestroyNow(obj);
 	public static void DontDestroyOnLoad(Object obj) {
 		var go = obj as GameObject ?? (obj as Component)?.gameObject;
 		if (go) go.transform.root.gameObject.keep = true;
 	}
-	public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
+	public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
 	public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
-	public static Object FindObjectOfType(Type t) => FindObjectsOfType(t).FirstOrDefault();
-	public static Object[] FindObjectsOfType(Type t) {
+	static Object[] FindObjectsOfType(Type t) {
 		var r = new List<Object>();
 		foreach (var go in GameObject.all.ToArray())
 			if (!go.destroyed && go.activeInHierarchy) {
@@ -39,16 +37,13 @@ public class Object {
 		return r.ToArray();
 	}
 
-	public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, null, null);
-	public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, null, null);
-	public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, null, position, rotation);
-	public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Clone(original, parent, position, rotation);
-	public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, null, position, rotation);
+	public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, null);
+	public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, position, rotation);
 
-	static Object Clone(Object original, Transform parent, Vector3? pos, Quaternion? rot) {
+	// Copies the GameObject (or the component's GameObject) with its hierarchy.
+	static Object Clone(Object original, Vector3? pos, Quaternion? rot) {
 		if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
-		var srcGo = original as GameObject ?? (original as Component)?.gameObject;
-		if (srcGo is null) { var o = (Object)original.GetType().GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(original, null); o.name = original.name + "(Clone)"; return o; }
+		var srcGo = original as GameObject ?? ((Component)original).gameObject;
 		var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
 		var gos = new List<GameObject>();
 		GameObject Copy(GameObject s, Transform p) {
@@ -56,7 +51,7 @@ public class Object {
 			d.self = s.self; gos.Add(d); map[s] = d; map[s.transform] = d.transform;
 			var st = s.transform; var dt = d.transform;
 			dt.lp = st.lp; dt.lr = st.lr; dt.ls = st.ls;
-			if (st is RectTransform sr) { var dr = (RectTransform)dt; dr.sizeDelta = sr.sizeDelta; dr.pivot = sr.pivot; }
+			if (st is RectTransform sr) { var dr = (RectTransform)dt; dr.sizeDelta = sr.sizeDelta; }
 			if (p != null) dt.Attach(p);
 			foreach (var c in s.comps) if (!(c is Transform) && !c.destroyed) { var k = d.Create(c.GetType()); d.comps.Add(k); map[c] = k; }
 			foreach (var ch in st.children.ToArray()) if (!ch.gameObject.destroyed) Copy(ch.gameObject, dt);
@@ -64,8 +59,7 @@ public class Object {
 		}
 		var root = Copy(srcGo, null);
 		root.name = srcGo.name + "(Clone)";
-		if (parent != null) { root.transform.Attach(parent); if (pos.HasValue) { root.transform.position = pos.Value; root.transform.rotation = rot.Value; } }
-		else if (pos.HasValue) { root.transform.lp = pos.Value; root.transform.lr = rot.Value.Norm(); }
+		if (pos.HasValue) { root.transform.lp = pos.Value; root.transform.lr = rot.Value.Norm(); }
 		else { root.transform.lp = srcGo.transform.position; root.transform.lr = srcGo.transform.rotation; }
 		foreach (var kv in map.ToArray())
 			if (kv.Key is Component sc && !(sc is Transform)) CopyFields(sc, (Component)kv.Value, map);
@@ -80,7 +74,7 @@ public class Object {
 			bool stub = t.Assembly == stubAsm;
 			foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
 				if (f.IsInitOnly && !stub) continue;
-				if (!stub && (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsDefined(typeof(NonSerializedAttribute), false) || typeof(Delegate).IsAssignableFrom(f.FieldType))) continue;
+				if (!stub && (!f.IsPublic || typeof(Delegate).IsAssignableFrom(f.FieldType))) continue;
 				f.SetValue(d, CopyValue(f.GetValue(s), map));
 			}
 		}
@@ -100,7 +94,7 @@ public class Object {
 			foreach (var e in (IList)v) l.Add(CopyValue(e, map));
 			return l;
 		}
-		if (!t.IsValueType && (t.Assembly == stubAsm || t.IsDefined(typeof(SerializableAttribute), false) && !t.Assembly.GetName().Name.StartsWith("System") && t.Assembly != typeof(object).Assembly)) {
+		if (!t.IsValueType && t.Assembly == stubAsm) {
 			var c = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(v, null);
 			map[v] = c;
 			for (var b = t; b != null && b != typeof(object); b = b.BaseType)

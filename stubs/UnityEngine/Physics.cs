@@ -1,15 +1,11 @@
 // Stand-in of the Unity engine API: Physics.Raycast against axis-aligned collider boxes, RaycastHit.
 namespace UnityEngine {
 public struct RaycastHit {
-	public Vector3 point, normal;
+	public Vector3 point;
 	public float distance;
-	public Collider collider;
-	public Transform transform => collider != null ? collider.transform : null;
-	public Rigidbody rigidbody => collider != null ? collider.GetComponentInParent<Rigidbody>() : null;
 }
 public static class Physics {
-	public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = -1) => Raycast(origin, direction, out _, maxDistance, layerMask);
-	public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = -1) {
+	public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) {
 		hitInfo = default;
 		if (direction.sqrMagnitude < 1e-12f) return false;
 		var d = direction.normalized;
@@ -19,19 +15,18 @@ public static class Physics {
 			var t = b.transform; var s = t.lossyScale;
 			var c = t.position + Vector3.Scale(b.center, s);
 			var h = Vector3.Scale(b.size, s) * 0.5f;
-			float near = float.NegativeInfinity, far = float.PositiveInfinity; int axis = -1; bool miss = false;
+			float near = float.NegativeInfinity, far = float.PositiveInfinity; bool miss = false;
 			for (int i = 0; i < 3 && !miss; i++) {
 				float lo = c[i] - Mathf.Abs(h[i]), hi = c[i] + Mathf.Abs(h[i]);
 				if (Mathf.Abs(d[i]) < 1e-9f) { miss = origin[i] < lo || origin[i] > hi; continue; }
 				float t1 = (lo - origin[i]) / d[i], t2 = (hi - origin[i]) / d[i];
 				if (t1 > t2) (t1, t2) = (t2, t1);
-				if (t1 > near) { near = t1; axis = i; }
+				if (t1 > near) near = t1;
 				if (t2 < far) far = t2;
 				miss = near > far;
 			}
-			if (miss || near < 0 || near > maxDistance || (found && near >= hitInfo.distance)) continue;
-			var n = Vector3.zero; n[axis] = d[axis] > 0 ? -1 : 1;
-			hitInfo = new RaycastHit { point = origin + d * near, normal = n, distance = near, collider = b };
+			if (miss || near < 0 || (found && near >= hitInfo.distance)) continue;
+			hitInfo = new RaycastHit { point = origin + d * near, distance = near };
 			found = true;
 		}
 		return found;

@@ -32,12 +32,9 @@ public static class PlayerPrefs {
 	public static bool HasKey(string key) => d.ContainsKey(key);
 	public static void DeleteKey(string key) => d.Remove(key);
 	public static void DeleteAll() => d.Clear();
-	public static void Save() { }
 }
 public static class Debug {
 	public static void Log(object message) { }
-	public static void LogWarning(object message) { }
-	public static void LogError(object message) { }
 }
 public static class GUI {
 	public static List<string> labels = new List<string>();

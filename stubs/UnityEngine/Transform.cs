@@ -10,7 +10,6 @@ public class Transform : Component, IEnumerable {
 	public Vector3 localPosition { get => lp; set => lp = value; }
 	public Quaternion localRotation { get => lr; set => lr = value.Norm(); }
 	public Vector3 localScale { get => ls; set => ls = value; }
-	public Vector3 localEulerAngles { get => lr.eulerAngles; set => lr = Quaternion.Euler(value); }
 	public Vector3 position {
 		get => par == null ? lp : par.TransformPoint(lp);
 		set => lp = par == null ? value : par.InverseTransformPoint(value);
@@ -64,13 +63,12 @@ public class Transform : Component, IEnumerable {
 		return new Vector3(Div(v.x, ls.x), Div(v.y, ls.y), Div(v.z, ls.z));
 	}
 	public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
-	public void LookAt(Transform target, Vector3 worldUp) => LookAt(target.position, worldUp);
 	public void LookAt(Vector3 p) => LookAt(p, Vector3.up);
 	public void LookAt(Vector3 p, Vector3 worldUp) { var d = p - position; if (d.sqrMagnitude > 1e-10f) rotation = Quaternion.LookRotation(d, worldUp); }
 }
 public class RectTransform : Transform {
-	public Vector2 sizeDelta, pivot = new Vector2(0.5f, 0.5f);
+	public Vector2 sizeDelta;
 	public Vector2 anchoredPosition { get => lp; set => lp = new Vector3(value.x, value.y, lp.z); }
-	public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
+	public Rect rect => new Rect(-0.5f * sizeDelta.x, -0.5f * sizeDelta.y, sizeDelta.x, sizeDelta.y);
 }
 }

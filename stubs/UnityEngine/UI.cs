@@ -6,8 +6,6 @@ public delegate void UnityAction();
 public class UnityEvent {
 	List<UnityAction> calls = new List<UnityAction>();
 	public void AddListener(UnityAction call) => calls.Add(call);
-	public void RemoveListener(UnityAction call) => calls.Remove(call);
-	public void RemoveAllListeners() => calls.Clear();
 	public void Invoke() { foreach (var c in calls.ToArray()) c(); }
 }
 }
@@ -30,14 +28,11 @@ public class Outline : MonoBehaviour {
 public struct Navigation {
 	public enum Mode { None, Horizontal, Vertical, Automatic, Explicit }
 	public Mode mode;
-	public Selectable selectOnUp, selectOnDown, selectOnLeft, selectOnRight;
-	public static Navigation defaultNavigation => new Navigation { mode = Mode.Automatic };
 }
 public class Selectable : MonoBehaviour {
 	public enum Transition { None, ColorTint, SpriteSwap, Animation }
-	public Navigation navigation = Navigation.defaultNavigation;
+	public Navigation navigation = new Navigation { mode = Navigation.Mode.Automatic };
 	public Transition transition = Transition.ColorTint;
-	public bool interactable = true;
 }
 public class Button : Selectable {
 	public class ButtonClickedEvent : UnityEvent { }
@@ -45,8 +40,7 @@ public class Button : Selectable {
 }
 public class Slider : Selectable {
 	float v;
-	public float minValue, maxValue = 1;
-	public float value { get => v; set => v = Mathf.Clamp(value, minValue, maxValue); }
+	public float value { get => v; set => v = Mathf.Clamp01(value); }
 }
 public class Toggle : Selectable {
 	public bool isOn = true;
