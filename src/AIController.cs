@@ -24,19 +24,7 @@ public class AIController : MonoBehaviour {
 		// Looks for the nearest target once a second, or at once when it is gone.
 		if (!target || Time.time > targetAt + 1) {
 			targetAt = Time.time;
-			target = null;
-			float best = float.MaxValue;
-			if (weapons.TargetTag != null) {
-				foreach (string tag in weapons.TargetTag) {
-					foreach (GameObject o in GameObject.FindGameObjectsWithTag (tag)) {
-						float d = Vector3.Distance (o.transform.position, transform.position);
-						if (o != gameObject && d < best) {
-							best = d;
-							target = o;
-						}
-					}
-				}
-			}
+			target = weapons.Nearest (float.MaxValue, false);
 		}
 		if (!target) return;
 

@@ -138,20 +138,8 @@ public class FlightSystem : MonoBehaviour {
 		}
 
 		// The nearest enemy less than 1500 units ahead.
-		dogFightOption = null;
 		WeaponController w = WeaponControl;
-		float best = 1500;
-		if (usesDogFight && w != null && w.TargetTag != null) {
-			foreach (string tag in w.TargetTag) {
-				foreach (GameObject o in GameObject.FindGameObjectsWithTag (tag)) {
-					float d = Vector3.Distance (o.transform.position, transform.position);
-					if (o != gameObject && d < best && transform.InverseTransformPoint (o.transform.position).z > 0) {
-						best = d;
-						dogFightOption = o;
-					}
-				}
-			}
-		}
+		dogFightOption = usesDogFight && w != null ? w.Nearest (1500, true) : null;
 		dogFightAvailable = dogFightOption != null;
 	}
 

@@ -73,19 +73,8 @@ public class PlayerController : MonoBehaviour {
 			SfxManager.Play ("alarm");
 		}
 
-		nearestTarget = null;
 		WeaponController w = GetComponent<WeaponController> ();
-		if (w == null || w.TargetTag == null) return;
-		float best = float.MaxValue;
-		foreach (string tag in w.TargetTag) {
-			foreach (GameObject o in GameObject.FindGameObjectsWithTag (tag)) {
-				float d = Vector3.Distance (o.transform.position, transform.position);
-				if (o != gameObject && d < best) {
-					best = d;
-					nearestTarget = o;
-				}
-			}
-		}
+		nearestTarget = w != null ? w.Nearest (float.MaxValue, false) : null;
 		if (nearestTarget != null) {
 			// Screen angle of the target around the view axis; 0 is straight up.
 			Vector3 p = transform.InverseTransformPoint (nearestTarget.transform.position);

@@ -55,6 +55,25 @@ public class WeaponController : MonoBehaviour {
 		return -1;
 	}
 
+	/// <summary>
+	/// The nearest object carrying one of TargetTag within range (and in front when ahead).
+	/// </summary>
+	public GameObject Nearest (float range, bool ahead) {
+		GameObject nearest = null;
+		if (TargetTag == null)
+			return null;
+		foreach (string tag in TargetTag) {
+			foreach (GameObject o in GameObject.FindGameObjectsWithTag (tag)) {
+				float d = Vector3.Distance (o.transform.position, transform.position);
+				if (o != gameObject && d < range && (!ahead || transform.InverseTransformPoint (o.transform.position).z > 0)) {
+					range = d;
+					nearest = o;
+				}
+			}
+		}
+		return nearest;
+	}
+
 	public void SwitchByName (string weapon) {
 		int i = Find (weapon);
 		if (i >= 0)
