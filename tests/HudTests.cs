@@ -255,10 +255,10 @@ public class HudTests
 		GameObject.Find("InvertYToggle").GetComponent<Toggle>().isOn = true;
 		ui.OnSettingsSave();
 		Assert.False(On("SettingsPanel"));
-		Assert.Equal(0.4f, PlayerPrefs.GetFloat("SFXVolume"));
+		Assert.Equal(0.4f, EncryptedPrefs.GetFloat("SFXVolume", 0));
 		Assert.Equal(0.4f, AudioListener.volume);
 		Assert.Equal(0.6f, GameObject.Find("BgmManager").GetComponent<AudioSource>().volume);
-		Assert.Equal(1, PlayerPrefs.GetInt("invertY"));
+		Assert.Equal(1, EncryptedPrefs.GetInt("invertY", 0));
 		Assert.True(P.GetComponent<PlayerController>().invertY);
 		ui.OnResumeClick(); Host.Step(5);
 		Assert.False(On("PauseMenu"));
@@ -287,9 +287,9 @@ public class HudTests
 		Host.Run(1.5f);
 		ui.showSuccessPanel(); ui.showFailedPanel(); ui.showSuccessPanel();
 		Assert.Equal(1240, Economy.getCredits());
-		Assert.Equal(540, PlayerPrefs.GetInt("mission:DogFights:credits"));
-		Assert.Equal(40, PlayerPrefs.GetInt("mission:DogFights:score"));
-		Assert.Equal("DogFights", PlayerPrefs.GetString("mission:success"));
+		Assert.Equal(540, EncryptedPrefs.GetInt("mission:DogFights:credits", 0));
+		Assert.Equal(40, EncryptedPrefs.GetInt("mission:DogFights:score", 0));
+		Assert.Equal("DogFights", EncryptedPrefs.GetString("mission:success", ""));
 		Assert.Equal("00h:00m:01s", T("TimeText").text);
 		Assert.Equal("4", T("KillsText").text);
 		Assert.Equal("40", T("ScoreText").text);
@@ -306,7 +306,7 @@ public class HudTests
 		ui.showFailedPanel();
 		Assert.True(On("SuccessPanel") && !On("FailedPanel"));
 		Assert.Equal("ARENA CLOSED", T("MissionStatus").text);
-		Assert.Equal(200, PlayerPrefs.GetInt("credits"));
+		Assert.Equal(200, EncryptedPrefs.GetInt("credits", 0));
 
 		ui = M("Blimps");
 		ui.showFailedPanel();
@@ -389,13 +389,13 @@ public class HudTests
 		Assert.Equal(0, Time.timeScale);
 		ui.OnInvertYAxisYes();
 		Assert.True(pc.invertY);
-		Assert.Equal(1, PlayerPrefs.GetInt("invertY"));
+		Assert.Equal(1, EncryptedPrefs.GetInt("invertY", 0));
 		Assert.Equal(1, Time.timeScale);
 		ui.showInvertYAxisPanel(); Host.Step();
 		ui.OnInvertYAxisNo();
 		Assert.False(pc.invertY || On("InvertYAxisPanel"));
 		Assert.Equal(1, Time.timeScale);
-		Assert.Equal(0, PlayerPrefs.GetInt("invertY", 5));
+		Assert.Equal(0, EncryptedPrefs.GetInt("invertY", 5));
 		ui.activateLeftThumb("X"); Host.Step();
 		var thumb = GameObject.Find("LeftThumbImage").transform;
 		var a = thumb.localPosition; Host.Step(5);

@@ -101,7 +101,7 @@ public class MissionTests
 		Host.Step(2);
 		Assert.Equal(0, Time.timeScale);
 		Lay.Call(ui, "OnInvertYAxisYes");
-		Assert.True(player.invertY && Time.timeScale == 1 && PlayerPrefs.GetInt("invertY") == 1);
+		Assert.True(player.invertY && Time.timeScale == 1 && EncryptedPrefs.GetInt("invertY", 0) == 1);
 		Host.Run(12.2f);
 		Assert.Equal(new[] { "I'll be your support for this mission.", "Keep an eye on the radar and chase 'em down." }, Msgs(ui));
 		Assert.Empty(Host.Errors);
