@@ -115,6 +115,7 @@ public class Waypoint101Follower : MonoBehaviour
                 {
                     Waypoint101 w = waypoints.nextWaypoints.GetComponent<Waypoint101>();
                     switchWaypoints(w);
+                    return;
 
                 }
             }
@@ -212,6 +213,7 @@ public class Waypoint101Follower : MonoBehaviour
                         Waypoint101 waypoint = waypoints.nextWaypoints.GetComponent<Waypoint101>();
 
                         switchWaypoints(waypoint);
+                        return;
 
                     }
                 }

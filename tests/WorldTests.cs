@@ -121,6 +121,17 @@ public class WorldTests
 		Assert.Equal(0, points[^1]);
 		Assert.True(moves > 200);
 		Assert.Equal(new Vector3(100, 0, 100), other.transform.position);
+		var w4 = Path("P4", new Vector3(0, 50, 0), new Vector3(0, 90, 0));
+		w4.transform.GetChild(0).gameObject.AddComponent<Waypoint101Node>().camera = cam1.gameObject;
+		var w3 = Path("P3", Vector3.zero, new Vector3(0, 10, 0));
+		w3.duration = 0.5f; w3.reachEnd = false; w3.nextWaypoints = w4.gameObject;
+		f.switchWaypoints(w3);
+		points.Clear();
+		while (f.waypoints != w4) Host.Step();
+		Assert.Equal(new Vector3(0, 50, 0), f.transform.position);
+		Run(1);
+		Assert.Equal(new[] { 0, 0 }, points);
+		Assert.True(cam1.enabled);
 		Assert.Empty(Host.Errors);
 	}
 
