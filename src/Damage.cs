@@ -2,8 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// A projectile's warhead. Active() explodes it once: every enabled DamageManager within Radius
-/// (and the projectile's own target) carrying one of its target tags takes Amount, Effect is
-/// spawned and the projectile is destroyed. No target tags harm anything but the owner.
+/// carrying one of its target tags takes Amount, Effect is spawned and the projectile is
+/// destroyed. No target tags harm anything but the owner.
 /// </summary>
 public class Damage : MonoBehaviour {
 
@@ -24,7 +24,7 @@ public class Damage : MonoBehaviour {
 		foreach (DamageManager target in FindObjectsOfType<DamageManager> ()) {
 			if (!target.enabled || target.gameObject == owner || !Harms (weapon, target.gameObject))
 				continue;
-			if (Vector3.Distance (target.transform.position, transform.position) <= Radius || (weapon && target.gameObject == weapon.Target))
+			if (Vector3.Distance (target.transform.position, transform.position) <= Radius)
 				target.ApplyDamage (Amount, owner ? owner : gameObject);
 		}
 		if (Effect)

@@ -36,6 +36,7 @@ public class MoverMissile : WeaponBase {
 				// Closest approach along this step's path.
 				float along = Mathf.Clamp (Vector3.Dot (to, transform.forward), 0, Speed * step);
 				if ((to - transform.forward * along).magnitude <= HitDistance) {
+					transform.position += transform.forward * along;
 					Damage warhead = GetComponent<Damage> ();
 					if (warhead)
 						warhead.Active ();

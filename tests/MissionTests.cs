@@ -176,7 +176,7 @@ public class MissionTests
 		Assert.Empty(Host.Errors);
 	}
 
-	static GameObject Bomb(float amount, GameObject blast)
+	internal static GameObject Bomb(float amount, GameObject blast)
 	{
 		var b = Host.Prefab("Bomb", typeof(Rigidbody), typeof(MoverBomb), typeof(Damage));
 		b.GetComponent<MoverBomb>().Lifetime = 10;

@@ -58,6 +58,30 @@ public class RuleTests
 		Assert.Empty(Host.Errors);
 	}
 
+	// A blast harms what is within its radius: the bomb's target far away keeps its HP, one next to it loses it.
+	[Fact]
+	public void BlastHarmsWithinRadius()
+	{
+		Lay.Fresh("BaseDefense");
+		var bomber = Lay.Aircraft("bomber");
+		var bomb = MissionTests.Bomb(20, null);
+		bomb.GetComponent<Damage>().Radius = 20;
+		Lay.Go("weapon_mk82", bomber, typeof(WeaponLauncher)).GetComponent<WeaponLauncher>().Missile = bomb;
+		Lay.Mission(bomber);
+		var e = Lay.Enemy(Player.transform.position + new Vector3(0, 0, 2000), "Bandit");
+		var wc = Player.GetComponent<WeaponController>();
+		Host.Step();
+		Assert.Same(e, wc.LaunchByName("weapon_mk82").GetComponent<MoverBomb>().Target);
+		Host.Run(1.1f);
+		Assert.Null(Object.FindObjectOfType<MoverBomb>());
+		Assert.Equal(50, e.GetComponent<DamageManager>().HP);
+		e.transform.position = Player.transform.position + new Vector3(0, -5, 0);
+		Assert.NotNull(wc.LaunchByName("weapon_mk82"));
+		Host.Step(2);
+		Assert.Equal(30, e.GetComponent<DamageManager>().HP);
+		Assert.Empty(Host.Errors);
+	}
+
 	// The player shot down: a life goes with the respawn message and a new aircraft; the last one opens paid respawns.
 	[Fact]
 	public void LastLifeLost()
