@@ -9,11 +9,6 @@ public static class BgmManager {
 	static string track;
 
 	/// <summary>
-	/// The track playing, null when stopped.
-	/// </summary>
-	public static string current { get { return source ? track : null; } }
-
-	/// <summary>
 	/// Plays the named track; the track already playing goes on.
 	/// </summary>
 	public static void Play (string name) {

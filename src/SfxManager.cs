@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -8,15 +7,7 @@ public static class SfxManager {
 
 	static AudioSource source;
 
-	/// <summary>
-	/// The last sound asked for, and every one in order.
-	/// </summary>
-	public static string last;
-	public static List<string> played = new List<string> ();
-
 	public static void Play (string name) {
-		last = name;
-		played.Add (name);
 		if (!source) {
 			GameObject holder = new GameObject ("SfxManager");
 			Object.DontDestroyOnLoad (holder);

@@ -159,7 +159,7 @@ public class FrontEndTests
 		Host.Step();
 		Assert.Equal("Disclaimer", Scene());
 		Press("Submit");
-		Assert.Equal("ClickMetallic", SfxManager.last);
+		Assert.Equal("ClickMetallic", Lay.Sounds()[^1]);
 		Assert.Equal("EarphonesMessage", Scene());
 		Assert.Empty(Host.Errors);
 	}
@@ -175,7 +175,7 @@ public class FrontEndTests
 		Assert.False(preloader.activeSelf);
 		Press("Submit");
 		Assert.True(preloader.activeSelf);
-		Assert.Equal("ClickMetallic", SfxManager.last);
+		Assert.Equal("ClickMetallic", Lay.Sounds()[^1]);
 		Assert.Equal("MainMenu", Scene());
 		Assert.Empty(Host.Errors);
 	}
@@ -190,7 +190,7 @@ public class FrontEndTests
 		Host.Step();
 		var rect = m.Container.transform;
 		Assert.True(rect.localPosition.y < -100);
-		Assert.Equal("MainMenu", BgmManager.current);
+		Assert.Equal("MainMenu", Lay.Music());
 		Assert.Equal(0.4f, AudioListener.volume);
 		Assert.Equal(500, Economy.getCredits());
 		Assert.Equal(0.7f, EncryptedPrefs.GetFloat("MusicVolume", 0));

@@ -168,7 +168,7 @@ public class HudTests
 		Assert.Single(Missiles);
 		Input.PressButton("Switch"); Host.Step();
 		Assert.Equal("IRIS", T("MissileName").text);
-		Assert.Contains("switch", SfxManager.played);
+		Assert.Contains("switch", Lay.Sounds());
 		Assert.Equal(1, GameObject.Find("MissileReloadProgress").transform.localScale.x);
 		var shots = Missiles.Length;
 		Input.SetButton("MinigunFire", true); Host.Run(0.5f);
@@ -198,7 +198,7 @@ public class HudTests
 		var m2 = Shot(new Vector3(50, 0, 3000), shooter, p, 50);
 		Host.Step(3);
 		Assert.True(On("FlaresButton") && !On("CounterButton"));
-		Assert.Contains("alarm", SfxManager.played);
+		Assert.Contains("alarm", Lay.Sounds());
 		Assert.Equal(0, Time.timeScale);
 		Assert.False(On("PauseButton"));
 		ui.OnFlaresDown(); Host.Step();
@@ -296,7 +296,7 @@ public class HudTests
 		Assert.Equal("540", T("CreditsText").text);
 		Assert.NotEqual("ARENA CLOSED", T("MissionStatus").text);
 		Assert.True(On("SuccessPanel") && !On("FailedPanel"));
-		Assert.Single(SfxManager.played, "pass");
+		Assert.Single(Lay.Sounds(), "pass");
 		Input.PressButton("Submit"); Host.Step();
 		Assert.Equal("LevelSelector", SceneManager.GetActiveScene().name);
 
@@ -311,7 +311,7 @@ public class HudTests
 		ui = M("Blimps");
 		ui.showFailedPanel();
 		Assert.True(On("FailedPanel") && !On("SuccessPanel"));
-		Assert.Contains("fail", SfxManager.played);
+		Assert.Contains("fail", Lay.Sounds());
 		Input.PressButton("Submit"); Host.Step();
 		Assert.Equal("Blimps", SceneManager.GetActiveScene().name);
 		Assert.Null(Object.FindObjectOfType<GameManager>());

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
@@ -11,9 +12,15 @@ static class Lay
 	public static void Fresh(string scene)
 	{
 		Host.Reset();
-		SfxManager.played.Clear();
 		Host.SetActiveScene(scene);
 	}
+
+	/// <summary>The one-shot sounds asked of SfxManager, in order.</summary>
+	public static List<string> Sounds() =>
+		GameObject.Find("SfxManager")?.GetComponent<AudioSource>().shots.ConvertAll(c => c.name) ?? new List<string>();
+
+	/// <summary>The track on BgmManager's source.</summary>
+	public static string Music() => GameObject.Find("BgmManager").GetComponent<AudioSource>().clip.name;
 
 	public static GameObject Go(string name, GameObject parent = null, params Type[] components)
 	{

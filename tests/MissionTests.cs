@@ -115,7 +115,7 @@ public class MissionTests
 		Lay.Go("Mission", null, typeof(DogFights));
 		Host.Step(1);
 		Assert.Equal(1500, Reward);
-		Assert.Equal("DogFights", BgmManager.current);
+		Assert.Equal("DogFights", Lay.Music());
 		Assert.Equal("", Sub(ui).text);
 		Host.Run(2.2f);
 		Assert.Equal("Bandits at 12 o clock.", Sub(ui).text);
@@ -131,7 +131,7 @@ public class MissionTests
 		Lay.Go("Mission", null, typeof(Motherland));
 		Host.Step(1);
 		Assert.Equal(5000, Reward);
-		Assert.Equal("Motherland", BgmManager.current);
+		Assert.Equal("Motherland", Lay.Music());
 		Assert.Empty(Host.Errors);
 	}
 
@@ -155,7 +155,7 @@ public class MissionTests
 		reinforcements.enabled = false;
 		Lay.Go("Mission", null, typeof(Blimps));
 		Host.Step(2);
-		Assert.Equal("Blimps", BgmManager.current);
+		Assert.Equal("Blimps", Lay.Music());
 		Kill(ships[0].transform.Find("Engine")); // the engine at x 40
 		Host.Run(5);
 		var e = ships[0].transform.eulerAngles;

@@ -1,4 +1,5 @@
 // Stand-in of the Unity engine API: AudioSource, AudioClip, AudioListener (no sound output; play state only).
+using System.Collections.Generic;
 namespace UnityEngine {
 public class AudioClip : Object {
 	public float length;
@@ -20,7 +21,8 @@ public class AudioSource : Behaviour {
 	void OnDisable() => Stop();
 	public void Play() { playing = clip != null; start = Now; }
 	public void PlayDelayed(float delay) { Play(); start += delay; }
-	public void PlayOneShot(AudioClip c) { if (c != null && c.length > 0) shotEnd = Mathf.Max(shotEnd, Now + c.length); }
+	public readonly List<AudioClip> shots = new List<AudioClip>(); // what PlayOneShot was asked for
+	public void PlayOneShot(AudioClip c) { shots.Add(c); if (c != null && c.length > 0) shotEnd = Mathf.Max(shotEnd, Now + c.length); }
 	public void Stop() { playing = false; shotEnd = -1; }
 }
 }
