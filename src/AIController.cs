@@ -6,7 +6,8 @@ using UnityEngine;
 /// </summary>
 public class AIController : MonoBehaviour {
 
-	public float MissileRange = 1500, MinigunRange = 400;
+	public float MissileRange = 1500;
+	public float MinigunRange = 400;
 
 	FlightSystem flight;
 	WeaponController weapons;

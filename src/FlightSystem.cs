@@ -8,26 +8,45 @@ using System;
 /// </summary>
 public class FlightSystem : MonoBehaviour {
 
-	public string ID, Name, Description, Class = "fighter";
-	public int Order, Credits;
+	public string ID;
+	public string Name;
+	public string Description;
+	public string Class = "fighter";
+	public int Order;
+	public int Credits;
 	public float Size = 1;
-	public bool Selectable = true, Classified;
+	public bool Selectable = true;
+	public bool Classified;
 
-	public float Speed = 100, throttleScale = 1.5f, cruiseScale = 1.3f;
-	public float PitchRate = 60, RollRate = 120, YawRate = 40, TurnRate = 1.5f;
+	public float Speed = 100;
+	public float throttleScale = 1.5f;
+	public float cruiseScale = 1.3f;
+	public float PitchRate = 60;
+	public float RollRate = 120;
+	public float YawRate = 40;
+	public float TurnRate = 1.5f;
 	public bool throttle;
 	public string ControlType = "direct";
-	public bool FollowTarget = true, AutoPilot = true, isFiringMinigun;
+	public bool FollowTarget = true;
+	public bool AutoPilot = true;
+	public bool isFiringMinigun;
 
-	public bool usesFlares = true, usesCounterManeuver = true, usesDogFight = true;
+	public bool usesFlares = true;
+	public bool usesCounterManeuver = true;
+	public bool usesDogFight = true;
 	public float flaresAvailableAt = -1000;
 	public bool dogFightAvailable;
 	public GameObject dogFightOption;
-	public Action OnCounterManeuver, OnCounterManeuverEnd;
+	public Action OnCounterManeuver;
+	public Action OnCounterManeuverEnd;
 
 	float speed;
-	Vector2 axis, maneuverAxis;
-	bool controls = true, stagnant, stable, hadFlares;
+	Vector2 axis;
+	Vector2 maneuverAxis;
+	bool controls = true;
+	bool stagnant;
+	bool stable;
+	bool hadFlares;
 	string previousType = "direct";
 	float maneuverEnd;
 	GameObject dogFightTarget;

@@ -6,7 +6,9 @@ using UnityEngine;
 public class FlightView : MonoBehaviour {
 
 	public bool avoidCinematicShake;
-	public float Distance = 30, Height = 8, FollowSpeed = 5;
+	public float Distance = 30;
+	public float Height = 8;
+	public float FollowSpeed = 5;
 
 	Transform follower;
 	bool snap = true;

@@ -7,13 +7,17 @@ using System;
 /// </summary>
 public class PlayerController : MonoBehaviour {
 
-	public bool alwaysCinematics, canSwitchWeapons = true, canCruise = true, invertY, alarm;
+	public bool alwaysCinematics;
+	public bool canSwitchWeapons = true;
+	public bool canCruise = true;
+	public bool invertY;
 	public GameObject FighterBody;
 	public GameObject nearestTarget;
 	public float nearestTargetAngle;
 	public Action OnAxis;
 
 	FlightView view;
+	bool alarm;
 	float alarmAt;
 
 	public FlightSystem flight { get { return GetComponent<FlightSystem> (); } }

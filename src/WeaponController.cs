@@ -10,27 +10,17 @@ public class WeaponController : MonoBehaviour {
 
 	public string[] TargetTag;
 	public Action<WeaponLauncher> OnBeforeShoot;
-	public WeaponLauncher[] WeaponLists;
-	public int CurrentWeapon;
+
+	WeaponLauncher[] WeaponLists;
+	int CurrentWeapon;
 
 	void Awake () {
-		Gather ();
-	}
-
-	void Gather () {
 		foreach (WeaponPlaceholder holder in GetComponentsInChildren<WeaponPlaceholder> (true))
 			if (holder.Weapon && holder.GetComponentsInChildren<WeaponLauncher> (true).Length == 0)
 				holder.deploy ().name = holder.Weapon.name;
 		WeaponLists = GetComponentsInChildren<WeaponLauncher> (true);
 		if (!IsMissile (CurrentWeapon))
 			Step (1);
-	}
-
-	// Gathered again while none were found, in case they came after Awake.
-	WeaponLauncher[] Lists () {
-		if (WeaponLists == null || WeaponLists.Length == 0)
-			Gather ();
-		return WeaponLists;
 	}
 
 	bool IsMissile (int i) {
@@ -48,9 +38,8 @@ public class WeaponController : MonoBehaviour {
 	}
 
 	int Find (string weapon) {
-		WeaponLauncher[] lists = Lists ();
-		for (int i = 0; i < lists.Length; i++)
-			if (lists[i] && lists[i].name == weapon)
+		for (int i = 0; i < WeaponLists.Length; i++)
+			if (WeaponLists[i] && WeaponLists[i].name == weapon)
 				return i;
 		return -1;
 	}
@@ -81,17 +70,14 @@ public class WeaponController : MonoBehaviour {
 	}
 
 	public WeaponLauncher GetCurrentWeapon () {
-		WeaponLauncher[] lists = Lists ();
-		return CurrentWeapon >= 0 && CurrentWeapon < lists.Length ? lists[CurrentWeapon] : null;
+		return CurrentWeapon >= 0 && CurrentWeapon < WeaponLists.Length ? WeaponLists[CurrentWeapon] : null;
 	}
 
 	public void NextMissile () {
-		Lists ();
 		Step (1);
 	}
 
 	public void PreviousMissile () {
-		Lists ();
 		Step (-1);
 	}
 

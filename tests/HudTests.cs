@@ -151,7 +151,9 @@ public class HudTests
 		Assert.True(Cam("MissileCamera").enabled && !Cam("MainCamera").enabled);
 		ui.OnMissileDown(); ui.OnMissileUp(); Host.Step();
 		Assert.Single(Missiles);
-		Host.Run(3);
+		Host.Run(1);
+		Assert.Equal(0.5, GameObject.Find("MissileReloadProgress").transform.localScale.x, 0.02);
+		Host.Run(2);
 		Assert.Empty(Missiles);
 		Assert.Equal(50, e.GetComponent<DamageManager>().HP);
 		Assert.True(Cam("MissileCamera").enabled);
@@ -194,7 +196,9 @@ public class HudTests
 		var ui = M();
 		var p = P; var f = p.GetComponent<FlightSystem>();
 		var shooter = Lay.Go("Shooter");
-		var m1 = Shot(new Vector3(0, 0, 3000), shooter, p, 50);
+		f.throwFlare();
+		Assert.Null(GameObject.Find("Flare(Clone)"));
+		var m1 = Shot(new Vector3(0, 0, 1500), shooter, p, 300);
 		var m2 = Shot(new Vector3(50, 0, 3000), shooter, p, 50);
 		Host.Step(3);
 		Assert.True(On("FlaresButton") && !On("CounterButton"));
@@ -204,10 +208,13 @@ public class HudTests
 		ui.OnFlaresDown(); Host.Step();
 		Assert.NotNull(GameObject.Find("Flare(Clone)"));
 		Assert.True(m1.GetComponent<MoverMissile>().missed && m2.GetComponent<MoverMissile>().missed);
+		Assert.Equal("Flare(Clone)", m1.GetComponent<MoverMissile>().Target.name);
 		ui.OnFlaresUp(); Host.Step(2);
 		Assert.Equal(1, Time.timeScale);
 		Assert.True(On("PauseButton") && !On("FlaresButton"));
-		Assert.False(p.GetComponent<PlayerController>().alarm);
+		int Alarms() => Lay.Sounds().FindAll(s => s == "alarm").Count;
+		var alarms = Alarms(); Host.Run(2);
+		Assert.Equal(alarms, Alarms());
 		Lay.Call(ui, "OnCounterClick");
 		Assert.Equal("direct", f.ControlType);
 		p.GetComponent<DamageManager>().ApplyDamage(10, shooter); Host.Step();
@@ -230,6 +237,7 @@ public class HudTests
 		Assert.True(On("FlaresButton"));
 		Input.PressButton("Special"); Host.Step();
 		Assert.True(m3.GetComponent<MoverMissile>().missed);
+		Assert.Equal(90, p.GetComponent<DamageManager>().HP);
 		Assert.Empty(Host.Errors);
 	}
 
@@ -318,11 +326,12 @@ public class HudTests
 		Assert.Empty(Host.Errors);
 	}
 
-	/// J17: a life lost shows the message for 3 s and a new aircraft; the last one offers paid respawns, which billing refuses.
+	/// J17: a life lost shows the message for 3 s and a new aircraft; the last one, shot down, offers paid respawns, which billing refuses.
 	[Fact]
 	public void Lives()
 	{
 		var ui = M();
+		EncryptedPrefs.SetBool("flare-helped", true);
 		Object.FindObjectOfType<PlayerSpawner>().Lives = 3;
 		var first = P;
 		first.GetComponent<DamageManager>().ApplyDamage(500, null); Host.Step(2);
@@ -336,7 +345,7 @@ public class HudTests
 		Assert.False(On("RespawnPanel"));
 		P.GetComponent<DamageManager>().ApplyDamage(500, null); Host.Step(2);
 		Assert.Equal("1 LIFE REMAINING", T("RespawnSubtitle").text);
-		P.GetComponent<DamageManager>().ApplyDamage(500, null); Host.Step(2);
+		Shot(P.transform.position - P.transform.forward * 300, Lay.Go("Gunner"), P, 300).GetComponent<Damage>().Amount = 500; Host.Run(2);
 		Assert.Equal("ALL LIVES EXHAUSTED", T("RespawnSubtitle").text);
 		Assert.True(On("PaidRespawnsPanel"));
 		Assert.Null(P);

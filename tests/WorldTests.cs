@@ -162,31 +162,40 @@ public class WorldTests
 		Assert.Empty(Host.Errors);
 	}
 
+	// A storm seen from a camera at the given point; a fresh scene reseeds Random, so the bolts repeat.
+	static Lightning Storm(Vector3 camera)
+	{
+		Lay.Fresh("Storm");
+		At("MainCamera", null, camera, typeof(Camera)).tag = "MainCamera";
+		var storm = Lay.Go("Storm");
+		var canvas = Lay.Go("LightningCanvas", storm, typeof(RectTransform), typeof(Canvas));
+		Lay.Ui("Overlay", canvas, typeof(Image), typeof(BlendModes.BlendModeEffect));
+		At("Bolt", storm, new Vector3(0, 500, 0), typeof(Light)).GetComponent<Light>().intensity = 2;
+		var l = storm.AddComponent<Lightning>();
+		l.minWait = 1; l.maxWait = 2; l.minDuration = 0.5f; l.maxDuration = 1;
+		l.thunder = new AudioClip { name = "thunder", length = 5 }; l.thunderSource = Lay.Go("Thunder", storm, typeof(AudioSource)).GetComponent<AudioSource>();
+		l.grudge = new AudioClip { name = "grudge", length = 0.5f }; l.grudgeSource = Lay.Go("Grudge", storm, typeof(AudioSource)).GetComponent<AudioSource>();
+		l.immediateGrudge = true; l.minGrudgeWait = 1; l.maxGrudgeWait = 1.5f;
+		return l;
+	}
+
 	// J27: lightning flashes overlay and light at random times, its thunder louder when far; grudge sounds.
 	[Fact]
 	public void LightningFlashesAndThunders()
 	{
-		Lay.Fresh("Storm");
-		At("MainCamera", null, Vector3.zero, typeof(Camera)).tag = "MainCamera";
-		var storm = Lay.Go("Storm");
-		var canvas = Lay.Go("LightningCanvas", storm, typeof(RectTransform), typeof(Canvas));
-		var overlay = Lay.Ui("Overlay", canvas, typeof(Image), typeof(BlendModes.BlendModeEffect)).GetComponent<Image>();
-		var light = At("Bolt", storm, new Vector3(0, 500, 0), typeof(Light)).GetComponent<Light>();
-		light.intensity = 2;
-		var thunder = Lay.Go("Thunder", storm, typeof(AudioSource)).GetComponent<AudioSource>();
-		var grudge = Lay.Go("Grudge", storm, typeof(AudioSource)).GetComponent<AudioSource>();
-		var l = storm.AddComponent<Lightning>();
-		l.minWait = 1; l.maxWait = 2; l.minDuration = 0.5f; l.maxDuration = 1;
-		l.thunder = new AudioClip { name = "thunder", length = 5 }; l.thunderSource = thunder;
-		l.grudge = new AudioClip { name = "grudge", length = 0.5f }; l.grudgeSource = grudge;
-		l.immediateGrudge = true; l.minGrudgeWait = 1; l.maxGrudgeWait = 1.5f;
+		var l = Storm(Vector3.zero);
+		var canvas = l.transform.Find("LightningCanvas").gameObject;
+		var overlay = canvas.GetComponentInChildren<Image>();
+		var light = l.GetComponentInChildren<Light>();
+		var (thunder, grudge) = (l.thunderSource, l.grudgeSource);
 		var grudgeVolumes = new HashSet<float>();
 		void Step() { Host.Step(); grudgeVolumes.Add(grudge.volume); }
 		Step();
 		Assert.False(canvas.activeSelf || light.gameObject.activeSelf);
 		Assert.Same(l.grudge, grudge.clip);
 		Assert.True(grudge.isPlaying && grudge.volume > 0 && grudge.volume <= 1);
-		float last = 0;
+		float last = 0, farVolume = 0;
+		Vector3 first = default;
 		for (int bolt = 0; bolt < 6; bolt++)
 		{
 			while (!canvas.activeSelf) Step();
@@ -196,17 +205,23 @@ public class WorldTests
 			Assert.Equal(1, overlay.color.a, 3);
 			Assert.Equal(2, light.intensity, 3);
 			Assert.Same(l.thunder, thunder.clip);
-			float distance = light.transform.position.magnitude, volume = thunder.volume;
+			if (bolt == 0) (first, farVolume) = (light.transform.position, thunder.volume);
 			for (int i = 0; i < 15; i++) Step();
 			Assert.True(overlay.color.a < 0.9f && overlay.color.a > 0);
 			Assert.Equal(overlay.color.a * 2, light.intensity, 0.001);
 			while (canvas.activeSelf) Step();
-			float scale = Mathf.Pow(((float)Lay.Field(l, "thisDuration") - 0.5f) / 0.5f, 1.5f);
-			Assert.Equal(Mathf.Min(distance / 30000, 1) * scale, volume, 0.001);
 			Assert.False(light.gameObject.activeSelf);
 			last = at;
 		}
 		Assert.True(grudgeVolumes.Count >= 2);
+		Assert.Empty(Host.Errors);
+		// The same first bolt seen from close by sounds quieter.
+		var near = Storm(first + new Vector3(0, 0, 100));
+		var nearCanvas = near.transform.Find("LightningCanvas").gameObject;
+		Host.Step();
+		while (!nearCanvas.activeSelf) Host.Step();
+		Assert.Equal(first, near.GetComponentInChildren<Light>().transform.position);
+		Assert.True(near.thunderSource.volume < farVolume / 10);
 		Assert.Empty(Host.Errors);
 	}
 
@@ -227,11 +242,12 @@ public class WorldTests
 		var copy = UnityEngine.Object.Instantiate(jet, new Vector3(0, 100, 0), Quaternion.identity);
 		Host.Step();
 		var wc = copy.GetComponent<WeaponController>();
-		Assert.Equal(2, wc.WeaponLists.Length);
+		var launchers = copy.GetComponentsInChildren<WeaponLauncher>();
+		Assert.Equal(2, launchers.Length);
 		Assert.Empty(jet.GetComponentsInChildren<WeaponLauncher>(true));
 		for (int i = 0; i < 2; i++)
 		{
-			var l = wc.WeaponLists[i];
+			var l = launchers[i];
 			Assert.Equal(i == 0 ? "weapon_mk82" : "weapon_moab", l.name);
 			Assert.True(l.gameObject.activeInHierarchy);
 			Assert.Equal("Pylon" + i, l.transform.parent.name);

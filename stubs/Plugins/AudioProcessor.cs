@@ -1,6 +1,5 @@
-// Stand-in for the AudioProcessor beat detector: there is no audio device to analyse, so it only
-// keeps the callbacks it is given.
-using System.Collections.Generic;
+// Stand-in for the AudioProcessor beat detector: there is no audio device to analyse, so it never
+// calls the callbacks it is given.
 using UnityEngine;
 
 public class AudioProcessor : MonoBehaviour {
@@ -9,7 +8,5 @@ public class AudioProcessor : MonoBehaviour {
 		void onSpectrum(float[] spectrum);
 	}
 
-	public List<AudioCallbacks> callbacks = new List<AudioCallbacks>();
-
-	public void addAudioCallback(AudioCallbacks callback) { callbacks.Add(callback); }
+	public void addAudioCallback(AudioCallbacks callback) { }
 }

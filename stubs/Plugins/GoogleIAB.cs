@@ -1,5 +1,5 @@
 // Stand-in for the Google Play in-app billing plug-in (GoogleIAB, GoogleIABManager, GooglePurchase):
-// no billing service is called. It answers unpaid (code 3, billing unavailable) unless a test sets answerPaid.
+// no billing service is called, and it always answers unpaid (code 3, billing unavailable; a consume fails).
 using System;
 
 public class GooglePurchase {
@@ -7,8 +7,6 @@ public class GooglePurchase {
 }
 
 public static class GoogleIAB {
-	/// <summary>Set by a test only: purchases and consumes succeed.</summary>
-	public static bool answerPaid;
 	public static string lastPurchase;
 
 	public static void init(string publicKey) { }
@@ -18,7 +16,7 @@ public static class GoogleIAB {
 		GoogleIABManager.Answer(sku, false);
 	}
 	public static void consumeProduct(string sku) { GoogleIABManager.Answer(sku, true); }
-	internal static void Reset() { answerPaid = false; lastPurchase = null; }
+	internal static void Reset() { lastPurchase = null; }
 }
 
 public static class GoogleIABManager {
@@ -28,9 +26,7 @@ public static class GoogleIABManager {
 
 	internal static void Answer(string sku, bool consume) {
 		const string error = "Billing unavailable";
-		if (GoogleIAB.answerPaid)
-			(consume ? consumePurchaseSucceededEvent : purchaseSucceededEvent)?.Invoke(new GooglePurchase { productId = sku });
-		else if (consume) consumePurchaseFailedEvent?.Invoke(error);
+		if (consume) consumePurchaseFailedEvent?.Invoke(error);
 		else purchaseFailedEvent?.Invoke(error, 3);
 	}
 	internal static void Reset() {

@@ -4,10 +4,7 @@ namespace UnityEngine {
 public struct Vector2 {
 	public float x, y;
 	public Vector2(float x, float y) { this.x = x; this.y = y; }
-	public static Vector2 zero => new Vector2(0, 0);
 	public float sqrMagnitude => x * x + y * y;
-	public float magnitude => (float)Math.Sqrt(sqrMagnitude);
-	public Vector2 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
 	public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
 	public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
 	public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);

@@ -24,10 +24,8 @@ public static class PlayerPrefs {
 	static readonly Dictionary<string, object> d = new Dictionary<string, object>();
 	static T Get<T>(string k, T def) => d.TryGetValue(k, out var v) && v is T t ? t : def;
 	public static int GetInt(string key, int defaultValue = 0) => Get(key, defaultValue);
-	public static float GetFloat(string key, float defaultValue = 0) => Get(key, defaultValue);
 	public static string GetString(string key, string defaultValue = "") => Get(key, defaultValue);
 	public static void SetInt(string key, int value) => d[key] = value;
-	public static void SetFloat(string key, float value) => d[key] = value;
 	public static void SetString(string key, string value) => d[key] = value;
 	public static bool HasKey(string key) => d.ContainsKey(key);
 	public static void DeleteKey(string key) => d.Remove(key);
