@@ -156,7 +156,7 @@ public class AircraftSelector : MonoBehaviour
 	{
 		if ((bool)currentAircraft)
 		{
-			currentAircraft.transform.position = AircraftPlaceholder.transform.position + new Vector3(0f, Mathf.Sin(Time.time * oscillateFrequency) * oscillateRange, 0f);
+			currentAircraft.transform.position = AircraftPlaceholder.transform.position - currentAircraft.GetComponent<BoxCollider>().center + new Vector3(0f, Mathf.Sin(Time.time * oscillateFrequency) * oscillateRange, 0f);
 		}
 		if (uiActive)
 		{

@@ -43,8 +43,8 @@ public class FollowingEnvironment : MonoBehaviour {
 	/// </summary>
 	void Update () {
 
-		// Get the angle that the camera is looking at
-		float angle = Mathf.Abs(Mathf.DeltaAngle(Camera.main.transform.rotation.x, 0));
+		// Get the angle that the camera is looking at, its heading taken out
+		float angle = Mathf.Abs(Mathf.DeltaAngle((Quaternion.Inverse(Quaternion.Euler(0, Camera.main.transform.eulerAngles.y, 0)) * Camera.main.transform.rotation).x, 0));
 
 		// Invert
 		float invert = 0.5f - angle;

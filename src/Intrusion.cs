@@ -92,8 +92,7 @@ public class Intrusion : MonoBehaviour
 			if (container) {
 				player.gameObject.transform.parent = container.transform;
 				player.gameObject.transform.localPosition = new Vector3 (0, 0, 0);
-				// All four components are zero here, not the identity quaternion (0,0,0,1).
-				player.gameObject.transform.localRotation = new Quaternion (0, 0, 0, 0);
+				player.gameObject.transform.localRotation = Quaternion.identity;
 			}
 			
 

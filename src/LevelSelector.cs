@@ -228,7 +228,7 @@ public class LevelSelector : MonoBehaviour {
             iconInstance.transform.SetParent(ScenesContainer.transform);
             iconInstance.transform.localScale = new Vector3(1, 1, 1);
             iconInstance.transform.localPosition = new Vector3(0, 0, 0);
-            iconInstance.transform.localRotation = new Quaternion();
+            iconInstance.transform.localRotation = Quaternion.identity;
             var rect = iconInstance.GetComponent<RectTransform>();
             rect.localPosition = new Vector3(iconX, 0, 0);
             SceneImageBoxes[i] = iconInstance.GetComponent<Image>();
@@ -459,7 +459,7 @@ public class LevelSelector : MonoBehaviour {
         SfxManager.Play("ClickMetallic");
         string scene = SceneIDs[nearestScene];
         EncryptedPrefs.SetString("scene", scene);
-        EncryptedPrefs.SetString("gameType", "campaign");
+        EncryptedPrefs.SetString("gameType", GameType);
         EncryptedPrefs.SetString("aircraftClass", SceneAircraftClasses[nearestScene]);
         EncryptedPrefs.SetString("aircraftBonuses", SceneAircraftBonuses[nearestScene]);
         SceneManager.LoadScene("AircraftSelector");

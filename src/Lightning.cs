@@ -184,11 +184,11 @@ public class Lightning : MonoBehaviour {
 		
 		// Compute distance
 		float distance = Vector3.Distance(light.transform.position, Camera.main.transform.position) ;
-		// Volume is distance over 30000, capped at 1; for example, 15000 gives 0.5.
-		float volume = distance/getMaxRadius();
+		// Volume falls from 1 at the camera to 0 at 30000; for example, 15000 gives 0.5.
+		float volume = 1 - distance/getMaxRadius();
 		
 		// Clamp
-		volume = Mathf.Min(volume, 1);
+		volume = Mathf.Max(volume, 0);
 		
 		// Multiply prolongate factor
 		thunderSource.volume = volume * volumeScale;
@@ -206,10 +206,10 @@ public class Lightning : MonoBehaviour {
 		// Compute distance
 		float distance = Vector3.Distance(getRandomPosition(), Camera.main.transform.position) ;
 		// Distance is measured to a fresh random point; the grudge source itself is not moved.
-		float volume = distance/getMaxRadius();
+		float volume = 1 - distance/getMaxRadius();
 		
 		// Clamp
-		volume = Mathf.Min(volume, 1);
+		volume = Mathf.Max(volume, 0);
 		
 		// Apply volume
 		grudgeSource.volume = volume;

@@ -952,9 +952,9 @@ public class UiController : MonoBehaviour
 
         lightText();
 
-        // Flipped in advance so that the following OnNvgClick turns night vision on. The real
+        // Cleared in advance so that the following OnNvgClick turns night vision on. The real
         // ambient values are captured first so they can be restored later.
-        nvgActive = !nvgActive;
+        nvgActive = false;
 
         OnNvgClick();
     }
@@ -1214,12 +1214,12 @@ public class UiController : MonoBehaviour
         var sceneName = SceneManager.GetActiveScene().name;
         var currentCredits = game.Score + game.Reward;
         var previousCredits = EncryptedPrefs.GetInt("mission:" + sceneName + ":credits", 0);
-        // Only the distance between this run's credits and the stored credits for the scene is
-        // granted. For example, a previous 500 and a current 800 give 300. The stored value is
-        // then overwritten with the current total.
-        var creditsDifference = Mathf.Abs(currentCredits - previousCredits);
+        // Only what this run's credits add over the stored best for the scene is granted. For
+        // example, a previous 500 and a current 800 give 300; a current 400 gives none. The
+        // stored value then keeps the higher of the two.
+        var creditsDifference = Mathf.Max(currentCredits - previousCredits, 0);
 
-        EncryptedPrefs.SetInt("mission:" + sceneName + ":credits", currentCredits);
+        EncryptedPrefs.SetInt("mission:" + sceneName + ":credits", Mathf.Max(currentCredits, previousCredits));
         EncryptedPrefs.SetInt("mission:" + sceneName + ":score", game.Score);
         EncryptedPrefs.SetString("mission:success", sceneName);
 

@@ -33,14 +33,14 @@ public class Waypoint101Node : MonoBehaviour
     }
 
     /// <summary>
-    /// Disables the current camera, if any, and enables this node's camera, which must carry a
+    /// Disables the main camera, if any, and enables this node's camera, which must carry a
     /// Camera. followerTrigger starts another follower.
     /// </summary>
     public void nodeTriggerEnter()
     {
         if (camera != null)
         {
-            if (Camera.current) Camera.current.enabled = false;
+            if (Camera.main) Camera.main.enabled = false;
             camera.GetComponent<Camera>().enabled = true;
             
              

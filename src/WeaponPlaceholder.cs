@@ -16,7 +16,7 @@ public class WeaponPlaceholder : MonoBehaviour {
 
         Weapon0.transform.parent = this.transform;
         Weapon0.transform.localPosition = new Vector3();
-        Weapon0.transform.localRotation= new Quaternion();
+        Weapon0.transform.localRotation= Quaternion.identity;
         Weapon0.SetActive(true);
 
         

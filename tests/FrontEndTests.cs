@@ -298,11 +298,14 @@ public class FrontEndTests
 		Assert.Equal("DogFights", EncryptedPrefs.GetString("scene", ""));
 		Assert.Equal("bomber", EncryptedPrefs.GetString("aircraftClass", ""));
 		Assert.Equal("DogFightsBonus", EncryptedPrefs.GetString("aircraftBonuses", ""));
+		Assert.Equal("campaign", EncryptedPrefs.GetString("gameType", ""));
 		Host.SetActiveScene("LevelSelector");
 		Levels("killbox");
 		Assert.Equal("SELECT AN ARENA", Txt("Title"));
 		Assert.True(Economy.isLevelAvailable("Arena1") && Economy.isLevelAvailable("Arena2"));
 		Assert.Equal("ARENA1", Txt("MissionName"));
+		Icon(0, 0).onClick.Invoke();
+		Assert.Equal("killbox", EncryptedPrefs.GetString("gameType", ""));
 		Press("Cancel");
 		Assert.Equal("MainMenu", Scene());
 		Assert.Empty(Host.Errors);

@@ -124,12 +124,13 @@ public class HudTests
 		Input.PressButton("NVG"); Host.Step();
 		Assert.Equal(Color.white, RenderSettings.ambientLight);
 		ui.initNVG();
-		Input.PressButton("NVG"); Host.Step();
 		Assert.Equal(new Color(0, 1, 0.3372549f), RenderSettings.ambientLight);
 		Assert.Equal(2, RenderSettings.ambientIntensity);
 		Input.PressButton("NVG"); Host.Step();
 		Assert.Equal(Color.white, RenderSettings.ambientLight);
 		Assert.Equal(1, RenderSettings.ambientIntensity);
+		Input.PressButton("NVG"); Host.Step();
+		Assert.Equal(new Color(0, 1, 0.3372549f), RenderSettings.ambientLight);
 		Assert.Empty(Host.Errors);
 	}
 
@@ -307,6 +308,12 @@ public class HudTests
 		Assert.Single(Lay.Sounds(), "pass");
 		Input.PressButton("Submit"); Host.Step();
 		Assert.Equal("LevelSelector", SceneManager.GetActiveScene().name);
+		Host.SetActiveScene("DogFights");
+		ui = Lay.Mission();
+		Object.FindObjectOfType<GameManager>().Reward = 100;
+		ui.showSuccessPanel();
+		Assert.Equal(1240, Economy.getCredits());
+		Assert.Equal(540, EncryptedPrefs.GetInt("mission:DogFights:credits", 0));
 
 		ui = M("Arena1");
 		ui.isIndeterminate = true;

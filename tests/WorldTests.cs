@@ -78,6 +78,7 @@ public class WorldTests
 		Lay.Fresh("Paths");
 		var cam1 = Lay.Go("Cam1", null, typeof(Camera)).GetComponent<Camera>();
 		var cam2 = Lay.Go("Cam2", null, typeof(Camera)).GetComponent<Camera>();
+		cam1.tag = cam2.tag = "MainCamera";
 		cam2.enabled = false;
 		var other = At("Other", null, new Vector3(0, 0, -50), typeof(Waypoint101Follower)).GetComponent<Waypoint101Follower>();
 		var p1 = Lay.Go("P1");
@@ -131,11 +132,11 @@ public class WorldTests
 		Assert.Equal(new Vector3(0, 50, 0), f.transform.position);
 		Run(1);
 		Assert.Equal(new[] { 0, 0 }, points);
-		Assert.True(cam1.enabled);
+		Assert.True(cam1.enabled && !cam2.enabled);
 		Assert.Empty(Host.Errors);
 	}
 
-	// J27: the dome stays ahead of the main camera and snows only between the altitudes.
+	// J27: the dome stays ahead of the main camera, tilts with its pitch whatever its heading, and snows only between the altitudes.
 	[Fact]
 	public void EnvironmentFollowsCameraAndSnows()
 	{
@@ -156,6 +157,14 @@ public class WorldTests
 		Host.Step();
 		Assert.True((env.transform.position - new Vector3(510, 1400, 0)).magnitude < 0.01f);
 		Assert.True(Snowing());
+		var inner = env.transform.Find("InnerEnvironment");
+		foreach (var yaw in new[] { 0, 90 })
+		{
+			cam.transform.rotation = Quaternion.Euler(20, yaw, 0);
+			Host.Step(); Host.Step();
+			// (0.5 - sin 10°) * 2 * 60 once the dome's parent has caught up.
+			Assert.Equal(39.17f, inner.eulerAngles.x, 0.1f);
+		}
 		cam.transform.position = new Vector3(0, 5001, 0);
 		Host.Step();
 		Assert.True(Still());
@@ -179,7 +188,7 @@ public class WorldTests
 		return l;
 	}
 
-	// J27: lightning flashes overlay and light at random times, its thunder louder when far; grudge sounds.
+	// J27: lightning flashes overlay and light at random times, its thunder louder when near; grudge sounds.
 	[Fact]
 	public void LightningFlashesAndThunders()
 	{
@@ -215,13 +224,13 @@ public class WorldTests
 		}
 		Assert.True(grudgeVolumes.Count >= 2);
 		Assert.Empty(Host.Errors);
-		// The same first bolt seen from close by sounds quieter.
+		// The same first bolt seen from close by sounds louder.
 		var near = Storm(first + new Vector3(0, 0, 100));
 		var nearCanvas = near.transform.Find("LightningCanvas").gameObject;
 		Host.Step();
 		while (!nearCanvas.activeSelf) Host.Step();
 		Assert.Equal(first, near.GetComponentInChildren<Light>().transform.position);
-		Assert.True(near.thunderSource.volume < farVolume / 10);
+		Assert.True(near.thunderSource.volume > farVolume);
 		Assert.Empty(Host.Errors);
 	}
 
