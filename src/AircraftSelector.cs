@@ -24,6 +24,8 @@ public class AircraftSelector : MonoBehaviour
 
 	private FlightSystem currentAircraftSystem;
 
+	private BoxCollider boxCollider;
+
 	private GameObject TopSpeedBar;
 
 	private GameObject EnduranceBar;
@@ -156,7 +158,7 @@ public class AircraftSelector : MonoBehaviour
 	{
 		if ((bool)currentAircraft)
 		{
-			currentAircraft.transform.position = AircraftPlaceholder.transform.position - currentAircraft.GetComponent<BoxCollider>().center + new Vector3(0f, Mathf.Sin(Time.time * oscillateFrequency) * oscillateRange, 0f);
+			currentAircraft.transform.position = AircraftPlaceholder.transform.position - boxCollider.center + new Vector3(0f, Mathf.Sin(Time.time * oscillateFrequency) * oscillateRange, 0f);
 		}
 		if (uiActive)
 		{
@@ -484,7 +486,7 @@ public class AircraftSelector : MonoBehaviour
 		radius = normalRadius * size;
 		oscillateRange = normalOscillateRange * size;
 		oscillateFrequency = normalOscillateFrequency / size;
-		BoxCollider boxCollider = currentAircraft.GetComponent<BoxCollider>();
+		boxCollider = currentAircraft.GetComponent<BoxCollider>();
 		// Offsets by the collider centre so the model's bounds are centred on the placeholder.
 		currentAircraft.transform.position -= boxCollider.center;
 		if (animationEnded)
