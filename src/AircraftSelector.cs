@@ -1,4 +1,8 @@
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 public class AircraftSelector : MonoBehaviour
 {
@@ -40,11 +44,11 @@ public class AircraftSelector : MonoBehaviour
 
 	private GameObject RightArrow;
 
-	private UnityEngine.UI.Text MyCredits;
+	private Text MyCredits;
 
-	private UnityEngine.UI.Text CostLabel;
+	private Text CostLabel;
 
-	private System.Collections.Generic.List<string> AircraftBonuses = new System.Collections.Generic.List<string>();
+	private List<string> AircraftBonuses = new List<string>();
 
 	private string missionClass = string.Empty;
 
@@ -113,16 +117,16 @@ public class AircraftSelector : MonoBehaviour
 		Canvas = GameObject.Find("Canvas");
 		StartButton = GameObject.Find("StartButton");
 		LockIcon = GameObject.Find("LockIcon");
-		CostLabel = GameObject.Find("CostLabel").GetComponent<UnityEngine.UI.Text>();
-		MyCredits = GameObject.Find("MyCredits").GetComponent<UnityEngine.UI.Text>();
+		CostLabel = GameObject.Find("CostLabel").GetComponent<Text>();
+		MyCredits = GameObject.Find("MyCredits").GetComponent<Text>();
 		LeftArrow = GameObject.Find("LeftArrow");
 		RightArrow = GameObject.Find("RightArrow");
 		Preloader.SetActive(false);
 		MyCredits.text = Economy.getCredits().ToString();
-		aircraftPrefabs = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.OrderBy(playerSpawnerClass.AircraftPrefabs, (GameObject si) => si.GetComponent<FlightSystem>().Order));
+		aircraftPrefabs = playerSpawnerClass.AircraftPrefabs.OrderBy(prefab => prefab.GetComponent<FlightSystem>().Order).ToArray();
 		currentClass = EncryptedPrefs.GetString("aircraftClass", "fighter");
 		missionClass = currentClass;
-		AircraftBonuses = System.Linq.Enumerable.ToList(EncryptedPrefs.GetString("aircraftBonuses", string.Empty).Split(','));
+		AircraftBonuses = EncryptedPrefs.GetString("aircraftBonuses", string.Empty).Split(',').ToList();
 		showDefaultAircraft();
 		currentRadius = radius;
 		follower = MainCamera.GetComponent<Waypoint101Follower>();
@@ -156,7 +160,7 @@ public class AircraftSelector : MonoBehaviour
 	/// </summary>
 	private void Update()
 	{
-		if ((bool)currentAircraft)
+		if (currentAircraft != null)
 		{
 			currentAircraft.transform.position = AircraftPlaceholder.transform.position - boxCollider.center + new Vector3(0f, Mathf.Sin(Time.time * oscillateFrequency) * oscillateRange, 0f);
 		}
@@ -173,7 +177,7 @@ public class AircraftSelector : MonoBehaviour
 	/// </summary>
 	private Vector3 calculatePosition()
 	{
-		return AircraftPlaceholder.transform.position + new Vector3(Mathf.Sin(xAngle * ((float)System.Math.PI / 180f)), Mathf.Cos(yAngle * ((float)System.Math.PI / 180f)), Mathf.Cos(xAngle * ((float)System.Math.PI / 180f))) * currentRadius;
+		return AircraftPlaceholder.transform.position + new Vector3(Mathf.Sin(xAngle * Mathf.Deg2Rad), Mathf.Cos(yAngle * Mathf.Deg2Rad), Mathf.Cos(xAngle * Mathf.Deg2Rad)) * currentRadius;
 	}
 
 	/// <summary>
@@ -227,9 +231,8 @@ public class AircraftSelector : MonoBehaviour
 		Vector2? pointerPosition = null;
 		if (Input.touchCount >= 1)
 		{
-			Touch[] touches = Input.touches;
 			// With several touches, the last one in the array wins.
-			foreach (Touch touch in touches)
+			foreach (Touch touch in Input.touches)
 			{
 				pointerPosition = touch.position;
 			}
@@ -242,22 +245,22 @@ public class AircraftSelector : MonoBehaviour
 		// Only pointers between about 28.9% and 83.1% of the screen height count as drags. Touches
 		// outside that band leave the model's inertia running.
 		double minX = 0.0;
-		double minY = (double)Screen.height * 0.28907330567;
+		double minY = Screen.height * 0.28907330567;
 		float maxX = Screen.width;
-		double maxY = (double)Screen.height * 0.83125864453;
-		double leftArrowX = (double)Screen.width * 0.12;
-		double rightArrowX = (double)Screen.width * 0.87;
+		double maxY = Screen.height * 0.83125864453;
+		double leftArrowX = Screen.width * 0.12;
+		double rightArrowX = Screen.width * 0.87;
 		bool touched = false;
-		if (pointerPosition.HasValue && !((double)pointerPosition.Value.x <= minX))
+		if (pointerPosition.HasValue && !(pointerPosition.Value.x <= minX))
 		{
 			if (pointerPosition.Value.x < maxX)
 			{
-				if ((double)pointerPosition.Value.y > minY)
+				if (pointerPosition.Value.y > minY)
 				{
-					if ((double)pointerPosition.Value.y < maxY)
+					if (pointerPosition.Value.y < maxY)
 					{
-						refX = pointerPosition.Value.x / (float)Screen.width;
-						refY = pointerPosition.Value.y / (float)Screen.height;
+						refX = pointerPosition.Value.x / Screen.width;
+						refY = pointerPosition.Value.y / Screen.height;
 						// A drag that started on an arrow zone (the outer 12% on the left or the
 						// outer 13% on the right) stays locked until release, so tapping an arrow
 						// does not spin the model.
@@ -273,11 +276,11 @@ public class AircraftSelector : MonoBehaviour
 								previousRefY = refY;
 								deltaX = 0f;
 								deltaY = 0f;
-								if ((double)pointerPosition.Value.x > rightArrowX)
+								if (pointerPosition.Value.x > rightArrowX)
 								{
 									arrowsTouching = true;
 								}
-								if ((double)pointerPosition.Value.x < leftArrowX)
+								if (pointerPosition.Value.x < leftArrowX)
 								{
 									arrowsTouching = true;
 								}
@@ -331,10 +334,9 @@ public class AircraftSelector : MonoBehaviour
 	public float getMaxTopSpeed()
 	{
 		float max = 0f;
-		FlightSystem flightSystem = null;
 		for (int i = 0; i < playerSpawnerClass.AircraftPrefabs.Length; i++)
 		{
-			flightSystem = playerSpawnerClass.AircraftPrefabs[i].GetComponent<FlightSystem>();
+			FlightSystem flightSystem = playerSpawnerClass.AircraftPrefabs[i].GetComponent<FlightSystem>();
 			if (flightSystem.Selectable)
 			{
 				float speed = getTopSpeed(flightSystem);
@@ -353,10 +355,9 @@ public class AircraftSelector : MonoBehaviour
 	public float getMaxEndurance()
 	{
 		float max = 0f;
-		FlightSystem flightSystem = null;
 		for (int i = 0; i < playerSpawnerClass.AircraftPrefabs.Length; i++)
 		{
-			flightSystem = playerSpawnerClass.AircraftPrefabs[i].GetComponent<FlightSystem>();
+			FlightSystem flightSystem = playerSpawnerClass.AircraftPrefabs[i].GetComponent<FlightSystem>();
 			if (flightSystem.Selectable)
 			{
 				float aircraftEndurance = getEndurance(flightSystem);
@@ -399,7 +400,7 @@ public class AircraftSelector : MonoBehaviour
 	public void showDefaultAircraft()
 	{
 		FlightSystem flightSystem = null;
-		System.Collections.Generic.List<FlightSystem> aircraftsInClass = getAircraftsInClass(currentClass);
+		List<FlightSystem> aircraftsInClass = getAircraftsInClass(currentClass);
 		foreach (FlightSystem item in aircraftsInClass)
 		{
 			if (checkAircraftAvailable(item.ID))
@@ -409,7 +410,7 @@ public class AircraftSelector : MonoBehaviour
 		}
 		if (flightSystem == null)
 		{
-			showAircraft(aircraftsInClass[0].GetComponent<FlightSystem>());
+			showAircraft(aircraftsInClass[0]);
 		}
 		else
 		{
@@ -427,12 +428,11 @@ public class AircraftSelector : MonoBehaviour
 	/// </summary>
 	public void showAircraft(int index, string className)
 	{
-		FlightSystem flightSystem = null;
 		int count = 0;
 		for (int i = 0; i < aircraftPrefabs.Length; i++)
 		{
-			flightSystem = aircraftPrefabs[i].GetComponent<FlightSystem>();
-			if (!(flightSystem.Class != className) && flightSystem.Selectable)
+			FlightSystem flightSystem = aircraftPrefabs[i].GetComponent<FlightSystem>();
+			if (flightSystem.Class == className && flightSystem.Selectable)
 			{
 				if (count == index)
 				{
@@ -446,10 +446,9 @@ public class AircraftSelector : MonoBehaviour
 
 	public void showAircraft(string ID)
 	{
-		FlightSystem flightSystem = null;
 		for (int i = 0; i < aircraftPrefabs.Length; i++)
 		{
-			flightSystem = aircraftPrefabs[i].GetComponent<FlightSystem>();
+			FlightSystem flightSystem = aircraftPrefabs[i].GetComponent<FlightSystem>();
 			if (flightSystem.ID == ID)
 			{
 				showAircraft(flightSystem);
@@ -464,18 +463,18 @@ public class AircraftSelector : MonoBehaviour
 	/// </summary>
 	public void showAircraft(FlightSystem system)
 	{
-		if (!(system != null))
+		if (system == null)
 		{
 			return;
 		}
 		// Only one preview instance exists at a time.
-		if ((bool)currentAircraft)
+		if (currentAircraft != null)
 		{
-			UnityEngine.Object.Destroy(currentAircraft);
+			Destroy(currentAircraft);
 			currentAircraft = null;
 			currentAircraftSystem = null;
 		}
-		currentAircraft = UnityEngine.Object.Instantiate(system.gameObject);
+		currentAircraft = Instantiate(system.gameObject);
 		currentAircraft.transform.position = AircraftPlaceholder.transform.position;
 		currentAircraft.transform.rotation = AircraftPlaceholder.transform.rotation;
 		currentAircraftSystem = system;
@@ -507,23 +506,19 @@ public class AircraftSelector : MonoBehaviour
 		currentAircraft.GetComponent<ModernIndicator>().enabled = false;
 		currentAircraft.GetComponent<PlayerDead>().enabled = false;
 		currentAircraft.GetComponent<FlightOnHit>().enabled = false;
-		Collider[] colliders = currentAircraft.GetComponentsInChildren<Collider>();
-		for (int j = 0; j < colliders.Length; j++)
+		foreach (Collider collider in currentAircraft.GetComponentsInChildren<Collider>())
 		{
-			colliders[j].enabled = false;
+			collider.enabled = false;
 		}
-		ParticleSystem[] particleSystems = currentAircraft.GetComponentsInChildren<ParticleSystem>();
-		foreach (ParticleSystem particleSystem in particleSystems)
+		foreach (ParticleSystem particleSystem in currentAircraft.GetComponentsInChildren<ParticleSystem>())
 		{
-			particleSystem.gameObject.SetActive(value: false);
+			particleSystem.gameObject.SetActive(false);
 		}
-		TrailRenderer[] trailRenderers = currentAircraft.GetComponentsInChildren<TrailRenderer>();
-		foreach (TrailRenderer trailRenderer in trailRenderers)
+		foreach (TrailRenderer trailRenderer in currentAircraft.GetComponentsInChildren<TrailRenderer>())
 		{
 			trailRenderer.enabled = false;
 		}
-		AudioSource[] audioSources = currentAircraft.GetComponentsInChildren<AudioSource>();
-		foreach (AudioSource audioSource in audioSources)
+		foreach (AudioSource audioSource in currentAircraft.GetComponentsInChildren<AudioSource>())
 		{
 			audioSource.enabled = false;
 		}
@@ -531,28 +526,27 @@ public class AircraftSelector : MonoBehaviour
 		// Locked aircraft are drawn in silhouette, and the start button becomes a purchase button.
 		if (!available)
 		{
-			Renderer[] renderers = currentAircraft.GetComponentsInChildren<Renderer>();
-			foreach (Renderer renderer in renderers)
+			foreach (Renderer renderer in currentAircraft.GetComponentsInChildren<Renderer>())
 			{
-				renderer.materials = new Material[1] { BlackMaterial };
+				renderer.materials = new Material[] { BlackMaterial };
 			}
-			StartButton.GetComponentsInChildren<UnityEngine.UI.Text>()[0].text = "UNLOCK";
-			LockIcon.SetActive(value: true);
+			StartButton.GetComponentsInChildren<Text>()[0].text = "UNLOCK";
+			LockIcon.SetActive(true);
 			CostLabel.text = system.Credits + " credits";
 		}
 		else
 		{
-			StartButton.GetComponentsInChildren<UnityEngine.UI.Text>()[0].text = "START";
-			LockIcon.SetActive(value: false);
+			StartButton.GetComponentsInChildren<Text>()[0].text = "START";
+			LockIcon.SetActive(false);
 			CostLabel.text = string.Empty;
 		}
 		// The arrow checks read currentAircraftSystem, so it must already be assigned above.
 		RightArrow.SetActive(hasNextAircraft(system));
 		LeftArrow.SetActive(hasPreviousAircraft(system));
 		// Classified aircraft hide their name and description until owned.
-		GameObject.Find("AircraftName").GetComponent<UnityEngine.UI.Text>().text = ((!available && system.Classified) ? "CLASSIFIED" : system.Name);
-		GameObject.Find("AircraftDescription").GetComponent<UnityEngine.UI.Text>().text = ((!available && system.Classified) ? string.Empty : system.Description);
-		GameObject.Find("ClassName").GetComponent<UnityEngine.UI.Text>().text = system.Class.ToUpper() + " CLASS";
+		GameObject.Find("AircraftName").GetComponent<Text>().text = (!available && system.Classified) ? "CLASSIFIED" : system.Name;
+		GameObject.Find("AircraftDescription").GetComponent<Text>().text = (!available && system.Classified) ? string.Empty : system.Description;
+		GameObject.Find("ClassName").GetComponent<Text>().text = system.Class.ToUpper() + " CLASS";
 		// Choosing an aircraft outside the mission's class shows the panel, which also blocks
 		// starting.
 		ClassUnavailablePanel.SetActive(missionClass != currentAircraftSystem.Class);
@@ -565,13 +559,12 @@ public class AircraftSelector : MonoBehaviour
 	/// <summary>
 	/// Distinct classes of selectable prefabs, in first-seen sorted order.
 	/// </summary>
-	private System.Collections.Generic.List<string> getAllClasses()
+	private List<string> getAllClasses()
 	{
-		System.Collections.Generic.List<string> list = new System.Collections.Generic.List<string>();
-		FlightSystem flightSystem = null;
+		List<string> list = new List<string>();
 		for (int i = 0; i < aircraftPrefabs.Length; i++)
 		{
-			flightSystem = aircraftPrefabs[i].GetComponent<FlightSystem>();
+			FlightSystem flightSystem = aircraftPrefabs[i].GetComponent<FlightSystem>();
 			if (flightSystem.Selectable && !list.Contains(flightSystem.Class))
 			{
 				list.Add(flightSystem.Class);
@@ -580,13 +573,12 @@ public class AircraftSelector : MonoBehaviour
 		return list;
 	}
 
-	private System.Collections.Generic.List<FlightSystem> getAircraftsInClass(string className)
+	private List<FlightSystem> getAircraftsInClass(string className)
 	{
-		System.Collections.Generic.List<FlightSystem> list = new System.Collections.Generic.List<FlightSystem>();
-		FlightSystem flightSystem = null;
+		List<FlightSystem> list = new List<FlightSystem>();
 		for (int i = 0; i < aircraftPrefabs.Length; i++)
 		{
-			flightSystem = aircraftPrefabs[i].GetComponent<FlightSystem>();
+			FlightSystem flightSystem = aircraftPrefabs[i].GetComponent<FlightSystem>();
 			if (flightSystem.Selectable && flightSystem.Class == className)
 			{
 				list.Add(flightSystem);
@@ -597,20 +589,20 @@ public class AircraftSelector : MonoBehaviour
 
 	/// <summary>
 	/// Moves to the next class and wraps to the first one. An out-of-range index is swallowed and
-	/// caught by the empty-text check.
+	/// caught by the empty-name check.
 	/// </summary>
 	public void NextClass()
 	{
-		System.Collections.Generic.List<string> allClasses = getAllClasses();
+		List<string> allClasses = getAllClasses();
 		int index = 0;
-		string text = string.Empty;
+		string className = string.Empty;
 		foreach (string item in allClasses)
 		{
 			if (item == currentClass)
 			{
 				try
 				{
-					text = allClasses[index + 1];
+					className = allClasses[index + 1];
 				}
 				catch (System.Exception)
 				{
@@ -618,12 +610,12 @@ public class AircraftSelector : MonoBehaviour
 			}
 			index++;
 		}
-		if (text == string.Empty)
+		if (className == string.Empty)
 		{
-			text = allClasses[0];
+			className = allClasses[0];
 		}
-		currentClass = text;
-		showAircraft(0, text);
+		currentClass = className;
+		showAircraft(0, className);
 	}
 
 	/// <summary>
@@ -631,16 +623,16 @@ public class AircraftSelector : MonoBehaviour
 	/// </summary>
 	public void PreviousClass()
 	{
-		System.Collections.Generic.List<string> allClasses = getAllClasses();
+		List<string> allClasses = getAllClasses();
 		int index = 0;
-		string text = string.Empty;
+		string className = string.Empty;
 		foreach (string item in allClasses)
 		{
 			if (item == currentClass)
 			{
 				try
 				{
-					text = allClasses[index - 1];
+					className = allClasses[index - 1];
 				}
 				catch (System.Exception)
 				{
@@ -648,12 +640,12 @@ public class AircraftSelector : MonoBehaviour
 			}
 			index++;
 		}
-		if (text == string.Empty)
+		if (className == string.Empty)
 		{
-			text = allClasses[allClasses.Count - 1];
+			className = allClasses[allClasses.Count - 1];
 		}
-		currentClass = text;
-		showAircraft(0, text);
+		currentClass = className;
+		showAircraft(0, className);
 	}
 
 	/// <summary>
@@ -662,7 +654,7 @@ public class AircraftSelector : MonoBehaviour
 	public void NextAircraft()
 	{
 		SfxManager.Play("ClickMetallic");
-		System.Collections.Generic.List<FlightSystem> aircraftsInClass = getAircraftsInClass(currentClass);
+		List<FlightSystem> aircraftsInClass = getAircraftsInClass(currentClass);
 		int index = 0;
 		FlightSystem flightSystem = null;
 		foreach (FlightSystem item in aircraftsInClass)
@@ -688,7 +680,7 @@ public class AircraftSelector : MonoBehaviour
 	public void PreviousAircraft()
 	{
 		SfxManager.Play("ClickMetallic");
-		System.Collections.Generic.List<FlightSystem> aircraftsInClass = getAircraftsInClass(currentClass);
+		List<FlightSystem> aircraftsInClass = getAircraftsInClass(currentClass);
 		int index = 0;
 		FlightSystem flightSystem = null;
 		foreach (FlightSystem item in aircraftsInClass)
@@ -716,7 +708,7 @@ public class AircraftSelector : MonoBehaviour
 	/// </summary>
 	public bool hasPreviousAircraft(FlightSystem system)
 	{
-		System.Collections.Generic.List<FlightSystem> aircraftsInClass = getAircraftsInClass(currentClass);
+		List<FlightSystem> aircraftsInClass = getAircraftsInClass(currentClass);
 		int index = 0;
 		foreach (FlightSystem item in aircraftsInClass)
 		{
@@ -731,7 +723,7 @@ public class AircraftSelector : MonoBehaviour
 
 	public bool hasNextAircraft(FlightSystem system)
 	{
-		System.Collections.Generic.List<FlightSystem> aircraftsInClass = getAircraftsInClass(currentClass);
+		List<FlightSystem> aircraftsInClass = getAircraftsInClass(currentClass);
 		int index = 0;
 		foreach (FlightSystem item in aircraftsInClass)
 		{
@@ -757,7 +749,7 @@ public class AircraftSelector : MonoBehaviour
 			{
 				Preloader.SetActive(true);
 				EncryptedPrefs.SetString("aircraft", currentAircraftSystem.ID);
-				UnityEngine.SceneManagement.SceneManager.LoadScene(EncryptedPrefs.GetString("scene", "MainMenu"));
+				SceneManager.LoadScene(EncryptedPrefs.GetString("scene", "MainMenu"));
 				return;
 			}
 			StartButton.SetActive(false);
@@ -783,6 +775,6 @@ public class AircraftSelector : MonoBehaviour
 	private void OnBackClick()
 	{
 		SfxManager.Play("ClickMetallic");
-		UnityEngine.SceneManagement.SceneManager.LoadScene("LevelSelector");
+		SceneManager.LoadScene("LevelSelector");
 	}
 }
