@@ -1,5 +1,4 @@
 using UnityEngine;
-using System;
 /// <summary>
 /// While fewer than totalSpawns objects carry Tag, spawns a random prefab every timeSpawn seconds.
 /// It flies the child path, then hands over to flight and AI control.

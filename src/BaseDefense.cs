@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Bomber waves: a wave begins only when every bomber of the previous one has been destroyed or

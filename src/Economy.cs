@@ -41,7 +41,7 @@ public class Economy : MonoBehaviour
 	
 	static void SelectDefault()
 	{
-		Selectable[] selectObjects= GameObject.FindObjectsOfType<Selectable>() as Selectable[];
+		Selectable[] selectObjects= GameObject.FindObjectsOfType<Selectable>();
 		foreach(Selectable o in selectObjects)
 		{
 			if(o.navigation.mode != Navigation.Mode.None)

@@ -113,7 +113,7 @@ public class FlightSystem : MonoBehaviour {
 		GameResources res = FindObjectOfType<GameResources> ();
 		GameObject flare = null;
 		if (res != null && res.Flare != null) {
-			flare = (GameObject)Instantiate (res.Flare, transform.position, transform.rotation);
+			flare = Instantiate (res.Flare, transform.position, transform.rotation);
 			flare.SetActive (true);
 			Destroy (flare, 5);
 		}

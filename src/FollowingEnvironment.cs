@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 /// <summary>
 /// Keeps the sky dome and snow just in front of the main camera, tilts the inner dome with the

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Tutorial mission driven by a string stage machine; each stage change goes through

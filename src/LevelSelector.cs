@@ -1,7 +1,3 @@
-using System;
-using System.Text;
-using GoogleMobileAds;
-using GoogleMobileAds.Api;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -87,7 +83,7 @@ public class LevelSelector : MonoBehaviour {
 
         GameType = EncryptedPrefs.GetString("GameType", "campaign");
 
-        var collection = (LevelCollection)null;
+        LevelCollection collection = null;
 
         // Only "campaign" and "killbox" set a collection; any other stored value leaves it null
         // and the reads below throw.
@@ -236,8 +232,6 @@ public class LevelSelector : MonoBehaviour {
 
             var cacheIndex = i;
 
-            var button = iconInstance.GetComponent<Button>();
-            button.transition = button.transition;
             bool available = Economy.isLevelAvailable(SceneIDs[i]);
 
             // Icons carry a lock image and an unlock button as their second child Image and
@@ -292,15 +286,15 @@ public class LevelSelector : MonoBehaviour {
         if (animationEndedAt == 0)
             return;
 
-        var touchPoint = (Vector2?)null;
+        Vector2? touchPoint = null;
             
         // Mouse input, when held, overrides touch; with several touches the last one wins.
         if (Input.touchCount >= 1) {
             foreach (Touch activeTouch in Input.touches) {
-                touchPoint = (new Vector2(activeTouch.position.x, activeTouch.position.y));
+                touchPoint = activeTouch.position;
             }
         } if (Input.GetMouseButton(0)) {
-            touchPoint = (new Vector2(Input.mousePosition.x, Input.mousePosition.y));
+            touchPoint = Input.mousePosition;
         }
             
         int borderLeft = 0;
@@ -386,7 +380,7 @@ public class LevelSelector : MonoBehaviour {
                 referenceScene = Mathf.Clamp(referenceScene - deltaX, 0f, SceneNames.Length - 1);
             } else {
                 if (!arrowsCheckResult) {
-                    referenceScene = Mathf.Lerp(referenceScene, (int)nearestScene, Time.deltaTime * 5f);
+                    referenceScene = Mathf.Lerp(referenceScene, nearestScene, Time.deltaTime * 5f);
                 }
             }
         }
@@ -402,9 +396,6 @@ public class LevelSelector : MonoBehaviour {
         int k = 0;
 
         foreach (var box in SceneImageBoxes) {
-            var c = box.color;
-
-            c.a = 128;
             box.color = new Color(1, 1, 1, 0.2f);
 
             // Neighbouring icons within one index turn up to 50 degrees and move back up to 50
@@ -443,10 +434,10 @@ public class LevelSelector : MonoBehaviour {
         float scene = referenceScene;
 
         if (destinationScene.HasValue) {
-            scene = (float)destinationScene;
+            scene = destinationScene.Value;
         }
 
-        destinationScene = Mathf.Clamp(Mathf.RoundToInt((float)(scene + offset)), 0, SceneNames.Length - 1);
+        destinationScene = Mathf.Clamp(Mathf.RoundToInt(scene + offset), 0, SceneNames.Length - 1);
     }
 
     private void OnBackClick() {

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using UnityEngine.EventSystems;
-using GoogleMobileAds;
 using GoogleMobileAds.Api;
 
 /// <summary>
@@ -134,8 +133,8 @@ public class MainMenu : MonoBehaviour, AudioProcessor.AudioCallbacks {
         SFXSlider.GetComponent<Slider>().value = sfxVolume;
 
         // Invert Y axis
-        var invertY = (EncryptedPrefs.GetInt("invertY", 0) == 0 ? false : true);
-        EncryptedPrefs.SetInt("invertY", invertY == true ? 1 : 0);
+        var invertY = EncryptedPrefs.GetInt("invertY", 0) != 0;
+        EncryptedPrefs.SetInt("invertY", invertY ? 1 : 0);
         InvertYToggle.GetComponent<Toggle>().isOn = invertY;
     }
 
@@ -166,7 +165,7 @@ public class MainMenu : MonoBehaviour, AudioProcessor.AudioCallbacks {
     public void OnSettingsSave() {
         EncryptedPrefs.SetFloat("MusicVolume", MusicSlider.GetComponent<Slider>().value);
         EncryptedPrefs.SetFloat("SFXVolume", SFXSlider.GetComponent<Slider>().value);
-        EncryptedPrefs.SetInt("invertY", InvertYToggle.GetComponent<Toggle>().isOn == true ? 1 : 0);
+        EncryptedPrefs.SetInt("invertY", InvertYToggle.GetComponent<Toggle>().isOn ? 1 : 0);
 
         // Applies the new volumes at once instead of on the next scene load.
         BgmManager.RefreshVolume();

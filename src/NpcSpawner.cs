@@ -29,7 +29,7 @@ public class NpcSpawner : MonoBehaviour {
 		if (Objectman == null || Objectman.Length == 0 || spawns.Count >= totalSpawns || Time.time < spawnedAt + timeSpawn)
 			return;
 		spawnedAt = Time.time;
-		GameObject npc = (GameObject)Instantiate (Objectman [UnityEngine.Random.Range (0, Objectman.Length)], transform.position, transform.rotation);
+		GameObject npc = Instantiate (Objectman [UnityEngine.Random.Range (0, Objectman.Length)], transform.position, transform.rotation);
 		if (!string.IsNullOrEmpty (Tag)) npc.tag = Tag;
 		npc.SetActive (true);
 		spawns.Add (npc);

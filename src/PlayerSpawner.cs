@@ -53,7 +53,7 @@ public class PlayerSpawner : MonoBehaviour {
 		foreach (GameObject p in AircraftPrefabs) {
 			if (p.GetComponent<FlightSystem> ().ID == id) prefab = p;
 		}
-		GameObject player = (GameObject)Instantiate (prefab, transform.position, transform.rotation);
+		GameObject player = Instantiate (prefab, transform.position, transform.rotation);
 		player.tag = "Player";
 		player.SetActive (true);
 

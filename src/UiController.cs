@@ -1,11 +1,9 @@
 using UnityEngine;
-using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using UnityEngine.EventSystems;
 using System;
-using System.Xml.Serialization;
 
 public class UiController : MonoBehaviour
 {
@@ -1047,7 +1045,7 @@ public class UiController : MonoBehaviour
 
         GameObject.Find("SFXSlider").GetComponent<Slider>().value = sfxVolume;
 
-        bool invertY = (EncryptedPrefs.GetInt("invertY", 0) != 0) ? true : false;
+        bool invertY = EncryptedPrefs.GetInt("invertY", 0) != 0;
 
         GameObject.Find("InvertYToggle").GetComponent<Toggle>().isOn = invertY;
     }
@@ -1058,7 +1056,7 @@ public class UiController : MonoBehaviour
         EncryptedPrefs.SetFloat("SFXVolume", GameObject.Find("SFXSlider").GetComponent<Slider>().value);
         EncryptedPrefs.SetInt("invertY", (GameObject.Find("InvertYToggle").GetComponent<Toggle>().isOn == true ? 1 : 0));
 
-        Player.invertY = (EncryptedPrefs.GetInt("invertY", 0) != 0) ? true : false;
+        Player.invertY = EncryptedPrefs.GetInt("invertY", 0) != 0;
 
         AudioListener.volume = EncryptedPrefs.GetFloat("SFXVolume", 1.0f);
 
@@ -1430,7 +1428,7 @@ public class UiController : MonoBehaviour
         if (iapInitialized == true)
             return;
 
-        iapContainer = (GameObject)Instantiate(iapContainer, Vector3.zero, Quaternion.identity);
+        iapContainer = Instantiate(iapContainer, Vector3.zero, Quaternion.identity);
         iapContainer.transform.parent = this.transform;
 
         Economy.initialize(false);

@@ -87,7 +87,7 @@ public class Unmanned : MonoBehaviour {
 		ui.AddMessage("ally","Dazzler1","It's an armed missile.",5);
 		ui.AddMessage("ally","Dazzler2","Nuclear!",5);
 
-		GameObject raftaar = (GameObject)Instantiate (RaftaarEnemy, carrier.transform.position, carrier.transform.rotation);
+		GameObject raftaar = Instantiate (RaftaarEnemy, carrier.transform.position, carrier.transform.rotation);
 
 	
 		// Points the spawned missile straight up from the carrier.
@@ -99,7 +99,7 @@ public class Unmanned : MonoBehaviour {
 			originalPlayer = FindObjectOfType<PlayerController>().gameObject;
 			originalPlayer.gameObject.SetActive(false);
 		
-			newPlayer = (GameObject)Instantiate (RaftaarPlayer, raftaar.transform.position, raftaar.transform.rotation);
+			newPlayer = Instantiate (RaftaarPlayer, raftaar.transform.position, raftaar.transform.rotation);
 	
 
 			FlightView view = FindObjectOfType<FlightView>();

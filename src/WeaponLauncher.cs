@@ -33,7 +33,7 @@ public class WeaponLauncher : MonoBehaviour {
 		if (!aim && player)
 			aim = player.nearestTarget;
 
-		GameObject projectile = (GameObject)Instantiate (Missile, transform.position, transform.rotation);
+		GameObject projectile = Instantiate (Missile, transform.position, transform.rotation);
 		WeaponBase weapon = projectile.GetComponent<WeaponBase> ();
 		if (weapon) {
 			weapon.Owner = owner;
