@@ -10,7 +10,7 @@ public class AircraftCarrier : MonoBehaviour
 
     public GameObject[] Objectman;
 
-    private float timetemp;
+    private float lastSpawnAt;
 
     public float timeSpawn = 6;
 
@@ -29,7 +29,7 @@ public class AircraftCarrier : MonoBehaviour
     {
         waypoints = GetComponentInChildren<Waypoint101>();
         indexSpawn = UnityEngine.Random.Range(0, Objectman.Length);
-        timetemp = Time.time;
+        lastSpawnAt = Time.time;
     }
 
     void Update()
@@ -39,7 +39,7 @@ public class AircraftCarrier : MonoBehaviour
             return;
         }
 
-        if (Time.time > timetemp + timeSpawn)
+        if (Time.time > lastSpawnAt + timeSpawn)
         {
             // Counts every object in the scene with this tag, not only ones from this carrier.
             GameObject[] spawns = GameObject.FindGameObjectsWithTag(Tag);
@@ -49,7 +49,7 @@ public class AircraftCarrier : MonoBehaviour
                 Transform start = waypoints.waypoints[0];
                 // The timer resets only on a spawn, so a spawn follows at once when the count
                 // drops below the cap.
-                timetemp = Time.time;
+                lastSpawnAt = Time.time;
 
                 GameObject airman = Instantiate(Objectman[indexSpawn]);
                 airman.tag = Tag;

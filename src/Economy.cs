@@ -52,7 +52,7 @@ public class Economy : MonoBehaviour
 		}
 	}
 	
-	static GameObject FindRectUA(GameObject parent, string name)
+	static GameObject FindRectIncludingInactive(GameObject parent, string name)
 	{
 		RectTransform[] objs = parent.GetComponentsInChildren<RectTransform>(true);
 		foreach(RectTransform obj in objs)
@@ -77,7 +77,7 @@ public class Economy : MonoBehaviour
 		
 		if(physical)
 		{
-			iapInstance = FindRectUA(GameObject.Find("Canvas"), "IAPContainer");
+			iapInstance = FindRectIncludingInactive(GameObject.Find("Canvas"), "IAPContainer");
 			iapEconomy = iapInstance.GetComponent<Economy>();
 			iapInstance.SetActive(false);
 			
@@ -274,9 +274,9 @@ public class Economy : MonoBehaviour
 		ConsumeFailCallback = failCallback;
 		GoogleIAB.consumeProduct(productID);
 	}
-	static void GoogleIABManager_purchaseFailedEvent(string arg1, int arg2)
+	static void GoogleIABManager_purchaseFailedEvent(string error, int response)
 	{
-		if(arg2 == 7)
+		if(response == 7)
 		{
 			if(PurchaseSuccessCallback!= null)
 				PurchaseSuccessCallback();
@@ -288,15 +288,15 @@ public class Economy : MonoBehaviour
 		}
 	}
 
-	static void GoogleIABManager_purchaseSucceededEvent(GooglePurchase obj)
+	static void GoogleIABManager_purchaseSucceededEvent(GooglePurchase purchase)
 	{
 		if(PurchaseSuccessCallback!= null)
 			PurchaseSuccessCallback();
 		
-		Debug.Log("succeedP : "+obj.productId);
+		Debug.Log("succeedP : "+purchase.productId);
 	}
 	
-	static void GoogleIABManager_consumePurchaseSucceededEvent(GooglePurchase obj)
+	static void GoogleIABManager_consumePurchaseSucceededEvent(GooglePurchase purchase)
 	{
 		if(ConsumeSuccessCallback != null)
 			ConsumeSuccessCallback();
@@ -304,12 +304,12 @@ public class Economy : MonoBehaviour
 		Debug.Log("succeedC");
 	}
 	
-	static void GoogleIABManager_consumePurchaseFailedEvent(string obj)
+	static void GoogleIABManager_consumePurchaseFailedEvent(string error)
 	{
 		if(ConsumeFailCallback != null)
 			ConsumeFailCallback();
 		
-		Debug.Log("failC : " + obj);
+		Debug.Log("failC : " + error);
 	}
 	
 	public static void BuyAndConsumeSpecific(string productID, string payload, Action successCallback = null, Action failCallback = null)

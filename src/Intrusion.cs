@@ -299,8 +299,8 @@ public class Intrusion : MonoBehaviour
 				weapon = player.GetComponent<WeaponController>();
 				weapon.SwitchByName ("weapon_meteor");
 
-				GameObject test = GameObject.Find("CenterOfBattle");
-				test.transform.position = player.transform.position;
+				GameObject centerOfBattle = GameObject.Find("CenterOfBattle");
+				centerOfBattle.transform.position = player.transform.position;
 
 				// Places the enemy spawner 3000 units ahead of the player but at a fixed height of
 				// 100, regardless of the player's altitude.

@@ -217,7 +217,7 @@ public class LevelSelector : MonoBehaviour {
         bool previousLevelAvailable = false;
 
         // Tracks the last available level so the campaign opens on the furthest unlocked mission.
-        int fakeNearestIndex = 0;
+        int lastAvailableIndex = 0;
 
         for (int i = 0; i < SceneNames.Length; i++) {
             var iconInstance = Instantiate(SceneIcon);
@@ -237,7 +237,7 @@ public class LevelSelector : MonoBehaviour {
             // Icons carry a lock image and an unlock button as their second child Image and
             // Button; index order of GetComponentsInChildren is relied on here.
             if (available) {
-                fakeNearestIndex = i;
+                lastAvailableIndex = i;
                 iconInstance.GetComponentsInChildren<Image>()[1].gameObject.SetActive(false);
                 iconInstance.GetComponentsInChildren<Button>()[1].gameObject.SetActive(false);
                 iconInstance.GetComponentsInChildren<Button>()[0].onClick.AddListener(() => {
@@ -264,10 +264,10 @@ public class LevelSelector : MonoBehaviour {
         }
 
         if (GameType == "campaign") {
-            nearestScene = fakeNearestIndex;
-            previousNearestScene = fakeNearestIndex;
-            referenceScene = fakeNearestIndex;
-            smoothReferenceScene = fakeNearestIndex;
+            nearestScene = lastAvailableIndex;
+            previousNearestScene = lastAvailableIndex;
+            referenceScene = lastAvailableIndex;
+            smoothReferenceScene = lastAvailableIndex;
         } else if (GameType == "killbox") {
             nearestScene = 0;
             previousNearestScene = 0;

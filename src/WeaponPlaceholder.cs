@@ -12,15 +12,15 @@ public class WeaponPlaceholder : MonoBehaviour {
 	public GameObject deploy () {
 
 
-        GameObject Weapon0 = Instantiate<GameObject>(Weapon);
+        GameObject weapon = Instantiate(Weapon);
 
-        Weapon0.transform.parent = this.transform;
-        Weapon0.transform.localPosition = new Vector3();
-        Weapon0.transform.localRotation= Quaternion.identity;
-        Weapon0.SetActive(true);
+        weapon.transform.parent = this.transform;
+        weapon.transform.localPosition = new Vector3();
+        weapon.transform.localRotation= Quaternion.identity;
+        weapon.SetActive(true);
 
         
-        return Weapon0;
+        return weapon;
 	}
 	
 	// Update is called once per frame
