@@ -190,7 +190,7 @@ public class Lightning : MonoBehaviour {
 		// Clamp
 		volume = Mathf.Max(volume, 0);
 		
-		// Multiply prolongate factor
+		// Scale by the bolt's duration factor
 		thunderSource.volume = volume * volumeScale;
 		
 	}

@@ -113,8 +113,7 @@ public class Waypoint101Follower : MonoBehaviour
 
                 if (waypoints.nextWaypoints != null)
                 {
-                    Waypoint101 w = waypoints.nextWaypoints.GetComponent<Waypoint101>();
-                    switchWaypoints(w);
+                    switchWaypoints(waypoints.nextWaypoints.GetComponent<Waypoint101>());
                     return;
 
                 }
@@ -210,9 +209,7 @@ public class Waypoint101Follower : MonoBehaviour
 
                     if (waypoints.nextWaypoints != null)
                     {
-                        Waypoint101 waypoint = waypoints.nextWaypoints.GetComponent<Waypoint101>();
-
-                        switchWaypoints(waypoint);
+                        switchWaypoints(waypoints.nextWaypoints.GetComponent<Waypoint101>());
                         return;
 
                     }
