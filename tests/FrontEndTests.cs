@@ -122,7 +122,7 @@ public class FrontEndTests
 		return canvas;
 	}
 
-	/// J1: no storage, a missing OBB, then a low-end and a high-end device.
+	/// No storage, a missing OBB, then a low-end and a high-end device.
 	[Fact]
 	public void StartupCheckPicksNextScreen()
 	{
@@ -150,7 +150,7 @@ public class FrontEndTests
 		Directory.Delete(dir, true);
 	}
 
-	/// J2: Submit clicks and moves on.
+	/// Submit clicks and moves on.
 	[Fact]
 	public void DisclaimerSubmitLoadsEarphonesMessage()
 	{
@@ -164,7 +164,7 @@ public class FrontEndTests
 		Assert.Empty(Host.Errors);
 	}
 
-	/// J3: the preloader hides, then shows on Submit while MainMenu loads.
+	/// The preloader hides, then shows on Submit while MainMenu loads.
 	[Fact]
 	public void EarphonesMessageSubmitLoadsMainMenu()
 	{
@@ -180,7 +180,7 @@ public class FrontEndTests
 		Assert.Empty(Host.Errors);
 	}
 
-	/// J4: settings, panels, banner and intro slide of the main menu.
+	/// Settings, panels, banner and intro slide of the main menu.
 	[Fact]
 	public void MainMenuSettingsPanelsAndBanner()
 	{
@@ -238,7 +238,7 @@ public class FrontEndTests
 		Assert.Empty(Host.Errors);
 	}
 
-	/// J5: Killbox refused before the first mission's credits, then campaign and killbox.
+	/// Killbox refused before the first mission's credits, then campaign and killbox.
 	[Fact]
 	public void GameTypeStoredAndLevelSelectorLoads()
 	{
@@ -265,7 +265,7 @@ public class FrontEndTests
 		Assert.Empty(Host.Errors);
 	}
 
-	/// J6: campaign unlocks, carousel keys and swipes, an icon flies; killbox arenas and Cancel.
+	/// Campaign unlocks, carousel keys and swipes, an icon flies; killbox arenas and Cancel.
 	[Fact]
 	public void LevelSelectorCarouselAndFly()
 	{
@@ -311,7 +311,7 @@ public class FrontEndTests
 		Assert.Empty(Host.Errors);
 	}
 
-	/// J7: the first locked level offers an unlock that billing refuses; a further locked one offers none.
+	/// The first locked level offers an unlock that billing refuses; a further locked one offers none.
 	[Fact]
 	public void LockedLevelPurchaseRefused()
 	{
@@ -340,7 +340,7 @@ public class FrontEndTests
 		Assert.Empty(Host.Errors);
 	}
 
-	/// J8: intro path, browsing in class (locked, classified), class switch blocks Start, Start flies.
+	/// Intro path, browsing in class (locked, classified), class switch blocks Start, Start flies.
 	[Fact]
 	public void AircraftSelectorBrowsesAndStarts()
 	{
@@ -392,7 +392,7 @@ public class FrontEndTests
 		Assert.Empty(Host.Errors);
 	}
 
-	/// J9: short of credits to the refused packages, then an exact purchase leaving 1 credit.
+	/// Short of credits to the refused packages, then an exact purchase leaving 1 credit.
 	[Fact]
 	public void BuyingAircraftWithCredits()
 	{

@@ -21,7 +21,7 @@ public class HudTests
 		return m;
 	}
 
-	/// J10: messages one at a time for their durations, team colour, blank delay, ClearMessages.
+	/// Messages one at a time for their durations, team colour, blank delay, ClearMessages.
 	[Fact]
 	public void RadioMessages()
 	{
@@ -54,7 +54,7 @@ public class HudTests
 		Assert.Empty(Host.Errors);
 	}
 
-	/// J11: axes (Y inverted by invertY) and a left-half drag turn the aircraft; a right-half touch does not.
+	/// Axes (Y inverted by invertY) and a left-half drag turn the aircraft; a right-half touch does not.
 	[Fact]
 	public void Steering()
 	{
@@ -90,7 +90,7 @@ public class HudTests
 		Assert.Empty(Host.Errors);
 	}
 
-	/// J12: cruise asks once and pauses, Yes switches; the thruster speeds up; NVG greens the light and back.
+	/// Cruise asks once and pauses, Yes switches; the thruster speeds up; NVG greens the light and back.
 	[Fact]
 	public void FlightModes()
 	{
@@ -134,7 +134,7 @@ public class HudTests
 		Assert.Empty(Host.Errors);
 	}
 
-	/// J13: missiles, reload bar, switching, minigun, and the missile camera out and back.
+	/// Missiles, reload bar, switching, minigun, and the missile camera out and back.
 	[Fact]
 	public void Weapons()
 	{
@@ -190,7 +190,7 @@ public class HudTests
 		Assert.Empty(Host.Errors);
 	}
 
-	/// J14: two homing missiles: flares button, alarm, first-time hint, flares decoy both; counter; Special on dog fight, then flares.
+	/// Two homing missiles: flares button, alarm, first-time hint, flares decoy both; counter; Special on dog fight, then flares.
 	[Fact]
 	public void Threats()
 	{
@@ -242,7 +242,7 @@ public class HudTests
 		Assert.Empty(Host.Errors);
 	}
 
-	/// J15: pause stops time, Resume, Settings shows and saves, Main menu and Restart load their scenes.
+	/// Pause stops time, Resume, Settings shows and saves, Main menu and Restart load their scenes.
 	[Fact]
 	public void PauseMenu()
 	{
@@ -283,7 +283,7 @@ public class HudTests
 		Assert.Empty(Host.Errors);
 	}
 
-	/// J16: success once (credits difference, stats), ARENA CLOSED on indeterminate failure, failure reverts.
+	/// Success once (credits difference, stats), ARENA CLOSED on indeterminate failure, failure reverts.
 	[Fact]
 	public void MissionEnd()
 	{
@@ -333,7 +333,7 @@ public class HudTests
 		Assert.Empty(Host.Errors);
 	}
 
-	/// J17: a life lost shows the message for 3 s and a new aircraft; the last one, shot down, offers paid respawns, which billing refuses.
+	/// A life lost shows the message for 3 s and a new aircraft; the last one, shot down, offers paid respawns, which billing refuses.
 	[Fact]
 	public void Lives()
 	{
@@ -363,7 +363,7 @@ public class HudTests
 		Assert.Empty(Host.Errors);
 	}
 
-	/// J18: boss bar label, full green, scaled and reddened by damage, hidden when inactive.
+	/// Boss bar label, full green, scaled and reddened by damage, hidden when inactive.
 	[Fact]
 	public void BossBar()
 	{
@@ -384,7 +384,7 @@ public class HudTests
 		Assert.Empty(Host.Errors);
 	}
 
-	/// J19: focus stops time and leaves the focused controls, endFocus restores; invert-Y Yes/No; the left thumb moves.
+	/// Focus stops time and leaves the focused controls, endFocus restores; invert-Y Yes/No; the left thumb moves.
 	[Fact]
 	public void TutorialAids()
 	{

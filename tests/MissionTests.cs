@@ -26,7 +26,7 @@ public class MissionTests
 	static int Reward => Object.FindObjectOfType<GameManager>().Reward;
 	static void Kill(Object o) => ((o as GameObject) ?? ((Component)o).gameObject).GetComponent<DamageManager>().ApplyDamage(1e9f, null);
 
-	[Fact] // J20
+	[Fact]
 	public void IntrusionTutorialRunsItsLessons()
 	{
 		Lay.Fresh("Intrusion");
@@ -107,7 +107,7 @@ public class MissionTests
 		Assert.Empty(Host.Errors);
 	}
 
-	[Fact] // J21
+	[Fact]
 	public void DogFightsAndMotherlandSetRewardMusicAndRadio()
 	{
 		Lay.Fresh("DogFights");
@@ -145,7 +145,7 @@ public class MissionTests
 		return a;
 	}
 
-	[Fact] // J22
+	[Fact]
 	public void BlimpsSinkAndEndWhenEveryBossIsDown()
 	{
 		Lay.Fresh("Blimps");
@@ -192,7 +192,7 @@ public class MissionTests
 		return b;
 	}
 
-	[Fact] // J23
+	[Fact]
 	public void BaseDefenseRunsFiveBomberWaves()
 	{
 		Lay.Fresh("BaseDefense");
@@ -255,7 +255,7 @@ public class MissionTests
 		Assert.Empty(Host.Errors);
 	}
 
-	[Fact] // J24
+	[Fact]
 	public void UnmannedCarrierLaunchesThenRaftaarIsFlownUp()
 	{
 		Lay.Fresh("Unmanned");

@@ -25,7 +25,7 @@ public class WorldTests
 
 	static void Kill(string name) => GameObject.Find(name).GetComponent<DamageManager>().ApplyDamage(1000, GameObject.FindGameObjectWithTag("Player"));
 
-	// J25: the second arena group waits for the first, then wakes with message, checkpoint and ad; its end is success.
+	// The second arena group waits for the first, then wakes with message, checkpoint and ad; its end is success.
 	[Fact]
 	public void KillboxGroupsWakeInTurn()
 	{
@@ -71,7 +71,7 @@ public class WorldTests
 		return p.AddComponent<Waypoint101>();
 	}
 
-	// J26: a follower crosses a weighted, shaken path, chains to a smoothed path with a look target; nodes switch cameras and start a follower.
+	// A follower crosses a weighted, shaken path, chains to a smoothed path with a look target; nodes switch cameras and start a follower.
 	[Fact]
 	public void FollowerCrossesAndChainsPaths()
 	{
@@ -136,7 +136,7 @@ public class WorldTests
 		Assert.Empty(Host.Errors);
 	}
 
-	// J27: the dome stays ahead of the main camera, tilts with its pitch whatever its heading, and snows only between the altitudes.
+	// The dome stays ahead of the main camera, tilts with its pitch whatever its heading, and snows only between the altitudes.
 	[Fact]
 	public void EnvironmentFollowsCameraAndSnows()
 	{
@@ -188,7 +188,7 @@ public class WorldTests
 		return l;
 	}
 
-	// J27: lightning flashes overlay and light at random times, its thunder louder when near; grudge sounds.
+	// Lightning flashes overlay and light at random times, its thunder louder when near; grudge sounds.
 	[Fact]
 	public void LightningFlashesAndThunders()
 	{
@@ -234,7 +234,7 @@ public class WorldTests
 		Assert.Empty(Host.Errors);
 	}
 
-	// J28: an aircraft's WeaponController deploys each placeholder's weapon at its origin and fires it; one without a weapon is skipped.
+	// An aircraft's WeaponController deploys each placeholder's weapon at its origin and fires it; one without a weapon is skipped.
 	[Fact]
 	public void PlaceholdersDeployWeapons()
 	{
