@@ -274,9 +274,9 @@ public class Economy : MonoBehaviour
 		ConsumeFailCallback = failCallback;
 		GoogleIAB.consumeProduct(productID);
 	}
-	static void GoogleIABManager_purchaseFailedEvent(string error, int response)
+	static void GoogleIABManager_purchaseFailedEvent(string arg1, int arg2)
 	{
-		if(response == 7)
+		if(arg2 == 7)
 		{
 			if(PurchaseSuccessCallback!= null)
 				PurchaseSuccessCallback();
@@ -288,15 +288,15 @@ public class Economy : MonoBehaviour
 		}
 	}
 
-	static void GoogleIABManager_purchaseSucceededEvent(GooglePurchase purchase)
+	static void GoogleIABManager_purchaseSucceededEvent(GooglePurchase obj)
 	{
 		if(PurchaseSuccessCallback!= null)
 			PurchaseSuccessCallback();
 		
-		Debug.Log("succeedP : "+purchase.productId);
+		Debug.Log("succeedP : "+obj.productId);
 	}
 	
-	static void GoogleIABManager_consumePurchaseSucceededEvent(GooglePurchase purchase)
+	static void GoogleIABManager_consumePurchaseSucceededEvent(GooglePurchase obj)
 	{
 		if(ConsumeSuccessCallback != null)
 			ConsumeSuccessCallback();
@@ -304,12 +304,12 @@ public class Economy : MonoBehaviour
 		Debug.Log("succeedC");
 	}
 	
-	static void GoogleIABManager_consumePurchaseFailedEvent(string error)
+	static void GoogleIABManager_consumePurchaseFailedEvent(string obj)
 	{
 		if(ConsumeFailCallback != null)
 			ConsumeFailCallback();
 		
-		Debug.Log("failC : " + error);
+		Debug.Log("failC : " + obj);
 	}
 	
 	public static void BuyAndConsumeSpecific(string productID, string payload, Action successCallback = null, Action failCallback = null)
